@@ -283,12 +283,12 @@ namespace ZALRELIO
             {
                 printDocumentSinglePage.DocumentName = this.FileNametextBox.Text;
                 
-                // DrawToBitmap captures the control as it is laid out on screen, at its on-screen
-                // size in pixels.
+                // drawToBitmap captures the control and its fields as they are laid out on screen,
+                // at their on-screen size in pixels.
                 Bitmap bitmap = new Bitmap(this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
                 this.Invalidate();
                 Rectangle bound = new Rectangle(0 ,0, this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
-                this.tabControlMeterSettings.DrawToBitmap(bitmap, bound);
+                drawToBitmap(this.tabControlMeterSettings, bitmap, bound);
 
                 int aspectedWidth = 0, aspectedHeight = 0;
 
@@ -387,12 +387,12 @@ namespace ZALRELIO
                         if (PagesOnSheetCounter == 1)
                         {
                             Rectangle bound = new Rectangle(0, 0, this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
-                            this.tabControlMeterSettings.DrawToBitmap(bitmap, bound);
+                            drawToBitmap(this.tabControlMeterSettings, bitmap, bound);
                         }
                         else
                         {
                             Rectangle bound = new Rectangle(this.tabControlMeterSettings.Width * (PagesOnSheetCounter - 1), 0, this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
-                            this.tabControlMeterSettings.DrawToBitmap(bitmap, bound);
+                            drawToBitmap(this.tabControlMeterSettings, bitmap, bound);
                         }
                         aspectedWidth = this.pageSetupDialog1.PageSettings.PaperSize.Height - this.pageSetupDialog1.PageSettings.Margins.Left - this.pageSetupDialog1.PageSettings.Margins.Right;
                         aspectedHeight = this.pageSetupDialog1.PageSettings.PaperSize.Width - this.pageSetupDialog1.PageSettings.Margins.Top - this.pageSetupDialog1.PageSettings.Margins.Bottom;
@@ -403,12 +403,12 @@ namespace ZALRELIO
                         if (PagesOnSheetCounter == 1)
                         {
                             Rectangle bound = new Rectangle(0, 0, this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
-                            this.tabControlMeterSettings.DrawToBitmap(bitmap, bound);
+                            drawToBitmap(this.tabControlMeterSettings, bitmap, bound);
                         }
                         else
                         {
                             Rectangle bound = new Rectangle(0, this.tabControlMeterSettings.Height * (PagesOnSheetCounter - 1), this.tabControlMeterSettings.Width, this.tabControlMeterSettings.Height);
-                            this.tabControlMeterSettings.DrawToBitmap(bitmap, bound);
+                            drawToBitmap(this.tabControlMeterSettings, bitmap, bound);
                         }
                         aspectedWidth = this.pageSetupDialog1.PageSettings.PaperSize.Width - this.pageSetupDialog1.PageSettings.Margins.Left - this.pageSetupDialog1.PageSettings.Margins.Right;
                         aspectedHeight = this.pageSetupDialog1.PageSettings.PaperSize.Height - this.pageSetupDialog1.PageSettings.Margins.Top - this.pageSetupDialog1.PageSettings.Margins.Bottom;
@@ -925,34 +925,9 @@ namespace ZALRELIO
                 this.UserPolygroupBox.Enabled = true;
                 if (!this.tabControlMeterSettings.TabPages.Contains(this.tabPageTableAndPoly))
                 {
-                    this.tabControlMeterSettings.TabPages.Add(this.tabPageTableAndPoly);
-                    // Add places the tab last. The later pages are then written one slot further
-                    // along, so that the table and poly tab ends up just before tabPage4.
-                    int lastTabIndex = this.tabControlMeterSettings.TabCount - 1;
-                    int temp1 = lastTabIndex - 1;
-                    int temp2 = temp1 - 1;
-                    int temp3 = temp2 - 1;
-                    // tabPage8 is not always present, so the number of pages shifted after the
-                    // table tab depends on it: four pages when it is there, three when it is not.
-                    if (this.tabControlMeterSettings.TabPages.Contains(this.tabPage8))
-                    {
-
-                        this.tabControlMeterSettings.TabPages[lastTabIndex] = this.tabPage8;
-                        this.tabControlMeterSettings.TabPages[temp1] = this.tabPage7;
-                        this.tabControlMeterSettings.TabPages[temp2] = this.tabPage6;
-                        this.tabControlMeterSettings.TabPages[temp3] = this.tabPage4;
-
-                        this.tabControlMeterSettings.TabPages[temp3 - 1] = this.tabPageTableAndPoly;
-
-                    }
-                    else
-                    {
-                        this.tabControlMeterSettings.TabPages[lastTabIndex] = this.tabPage7;
-                        this.tabControlMeterSettings.TabPages[temp1] = this.tabPage6;
-                        this.tabControlMeterSettings.TabPages[temp2] = this.tabPage4;
-
-                        this.tabControlMeterSettings.TabPages[temp3] = this.tabPageTableAndPoly;
-                    }
+                    // The table and poly tab is put just before tabPage4. Insert places it there
+                    // directly; Mono's TabPages[i] setter drops pages when the later ones are moved.
+                    this.tabControlMeterSettings.TabPages.Insert(this.tabControlMeterSettings.TabPages.IndexOf(this.tabPage4), this.tabPageTableAndPoly);
                 }
             }
 

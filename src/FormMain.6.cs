@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using System.IO.Ports;
-using Microsoft.Reporting.WinForms;
 
 namespace ZALRELIO
 {

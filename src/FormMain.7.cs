@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
-using Microsoft.Reporting.WinForms;
 
 
 namespace ZALRELIO

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows.Forms;
-using Microsoft.Reporting.WinForms;
 using System.Web.Services.Protocols;
 using System.ComponentModel.Design;
 
@@ -27,10 +26,6 @@ namespace ZALRELIO
             saved = false;
 
             numberOfChannels = 1;
-
-            PagesPerSheet = 1;
-
-            PagesToPrint = 11;
 
             Version = "VALVOBEX NTM GUI V1.01";
             Series = "";
@@ -472,30 +467,6 @@ namespace ZALRELIO
             {
 
                 MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
-            }
-        }
-
-        /// <summary>
-        /// Disposing of managed resources calls ev() first. The finally block makes sure
-        /// base.Dispose(true) still runs even if ev() throws.
-        /// </summary>
-        protected override void Dispose(bool e)
-        {
-            if (e)
-            {
-                try
-                {
-                    ev();
-                }
-                finally
-                {
-                    base.Dispose(true);
-                }
-            }
-            else
-            {
-
-                base.Dispose(false);
             }
         }
     }

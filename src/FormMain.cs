@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
-using Microsoft.Reporting.WinForms;
 using System.Windows.Forms.DataVisualization.Charting;
 
 namespace ZALRELIO

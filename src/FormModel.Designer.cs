@@ -158,7 +158,6 @@ namespace ZALRELIO
 			this.label1.Size = new Size(210, 16);
 			this.label1.TabIndex = 1;
 			this.label1.Text = "Please Select Model Number";
-			this.buttonOK.DialogResult = DialogResult.OK;
 			this.buttonOK.Location = new Point(293, 135);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new Size(75, 23);
@@ -563,7 +562,10 @@ namespace ZALRELIO
 			if (!this.comboBoxModel4.Text.Equals("") && !this.comboBoxModel5.Text.Equals("") && !this.comboBoxModel6.Text.Equals("") && !this.comboBoxModel7.Text.Equals("") && !this.comboBoxModel8.Text.Equals("") && !this.comboBoxModel9.Text.Equals("") && !this.comboBoxModel10.Text.Equals("") && !this.comboBoxModel11.Text.Equals("") && !this.comboBoxModel12.Text.Equals("") && !this.comboBoxModel13.Text.Equals("") && !this.comboBoxModel14.Text.Equals(""))
 			{
 				done = true;
-				base.Close();
+				// The OK result is set here, once the fields are checked, rather than on the button:
+				// Mono closes a dialog as soon as a button's DialogResult is set, before its Click
+				// handler runs, so FormClosing would still see justClose and take it for Exit.
+				base.DialogResult = DialogResult.OK;
 			}
 			else
 			{
