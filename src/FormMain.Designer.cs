@@ -530,7 +530,7 @@ namespace ZALRELIO
 			this.EQNSP2textBox = new TextBox();
 			this.EQ3 = new GroupBox();
 			this.EQ4 = new GroupBox();
-			this.serialPort1 = new System.IO.Ports.SerialPort(this.components);
+			this.serialPort1 = new SerialPort(this.components);
 			this.saveFileDialog1 = new SaveFileDialog();
 			this.openFileDialog1 = new OpenFileDialog();
 			this.printDocumentSinglePage = new System.Drawing.Printing.PrintDocument();
@@ -3801,7 +3801,7 @@ namespace ZALRELIO
 		private TextBox EQNSP2textBox;
 		private GroupBox EQ3;
 		private GroupBox EQ4;
-		private System.IO.Ports.SerialPort serialPort1;
+		private SerialPort serialPort1;
 		private SaveFileDialog saveFileDialog1;
 		private OpenFileDialog openFileDialog1;
 		private System.Drawing.Printing.PrintDocument printDocumentSinglePage;
