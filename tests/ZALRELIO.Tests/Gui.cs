@@ -79,21 +79,23 @@ namespace ZALRELIO.Tests
             {
                 timer.Tick += (sender, e) =>
                 {
+                    handled.RemoveWhere(form => !form.Visible);
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
                     {
                         if (!form.Visible || !handled.Add(form))
                         {
                             continue;
                         }
+                        // Answered after this tick, so that the timer goes on ticking in a dialog the answer opens.
                         if (form.GetType().Name == "MessageBoxForm")
                         {
                             messages.Add(Get<string>(form, "msgbox_text"));
-                            Button[] buttons = form.Controls.OfType<Button>().ToArray();
-                            buttons.First(b => answers.Contains(b.Text)).PerformClick();
+                            form.BeginInvoke(new Action(form.Controls.OfType<Button>().First(b => answers.Contains(b.Text)).PerformClick));
                         }
                         else if (dialog != null && form.Modal)
                         {
-                            dialog(form);
+                            Form shown = form;
+                            form.BeginInvoke(new Action(() => dialog(shown)));
                         }
                     }
                 };
@@ -123,6 +125,17 @@ namespace ZALRELIO.Tests
                 digits[i].Text = model.Substring(i, 1);
             }
             dialog.buttonOK.PerformClick();
+        }
+
+        /// <summary>Answers an open or save file dialog with the given path, or cancels it when the path is null.</summary>
+        public static void ChooseFile(Form dialog, string path)
+        {
+            if (path != null)
+            {
+                dialog.Controls.OfType<ComboBox>().ElementAt(1).Text = path;
+            }
+            string[] buttons = path == null ? new[] { "Cancel" } : new[] { "Save", "Open" };
+            dialog.Controls.OfType<Button>().First(b => buttons.Contains(b.Text)).PerformClick();
         }
 
         /// <summary>Closes FormMain without its save prompt.</summary>

@@ -28,7 +28,6 @@ namespace ZALRELIO.Tests
         static FormMain Connect(string address = "1", string password = "")
         {
             FormMain main = Gui.Start("00020003000");
-            Gui.Get<ComboBox>(main, "portBox").Text = "1";
             Gui.Get<TextBox>(main, "AddressBox1").Text = address;
             Gui.Get<TextBox>(main, "currentPasswordTextBox").Text = password;
             return main;
@@ -47,6 +46,7 @@ namespace ZALRELIO.Tests
                 FormMain main = Connect();
                 try
                 {
+                    Assert.Equal(new[] { "1" }, Field<ComboBox>(main, "portBox").Items.Cast<string>());
                     Assert.Equal(new[] { "Meter response valid." }, Gui.Answer(() => Gui.Handle(main, "testbutton_Click")));
                     Assert.True(Field<Button>(main, "downloadButton").Enabled);
                     Assert.True(Field<Button>(main, "uploadButton").Enabled);
@@ -199,16 +199,19 @@ namespace ZALRELIO.Tests
                     Assert.Equal("1", Field<TextBox>(main, "GACO1Box").Text);
                     Assert.Equal("0", Field<TextBox>(main, "OFCO1Box").Text);
 
-                    // Raw 2 reads 2 where 0 is wanted, raw 52 reads 52 where 100 is: gain 2, offset -4.
+                    // From gain 2, offset 1: raw 2 reads 2 where 0 is wanted, raw 52 reads 52 where
+                    // 100 is, so k = 2, gain 4, offset 0 + (1 - 2) * 2 = -2.
+                    Field<TextBox>(main, "GACO1Box").Text = "2";
+                    Field<TextBox>(main, "OFCO1Box").Text = "1";
                     Gui.Answer(() => Gui.Handle(main, "calibrateButton1_Click"), dialog => Calibrate(dialog, "2", "52", inputs));
                     Assert.Contains("S1READ1", meter.Received);
-                    Assert.Equal("2", Field<TextBox>(main, "GACO1Box").Text);
-                    Assert.Equal("-4", Field<TextBox>(main, "OFCO1Box").Text);
+                    Assert.Equal("4", Field<TextBox>(main, "GACO1Box").Text);
+                    Assert.Equal("-2", Field<TextBox>(main, "OFCO1Box").Text);
 
-                    Field<TextBox>(main, "GACO1Box").Text = "1";
-                    Field<TextBox>(main, "OFCO1Box").Text = "0";
+                    Field<TextBox>(main, "GACO1Box").Text = "2";
+                    Field<TextBox>(main, "OFCO1Box").Text = "1";
                     Gui.Answer(() => Gui.Handle(main, "channel1ToolStripMenuItem_Click"), dialog => Calibrate(dialog, "2", "52", inputs));
-                    Assert.Equal(new[] { "S1GACO12", "S1OFCO1-4", "S1WRITE" }, meter.Received.Skip(meter.Received.Length - 3));
+                    Assert.Equal(new[] { "S1GACO14", "S1OFCO1-2", "S1WRITE" }, meter.Received.Skip(meter.Received.Length - 3));
                 }
                 finally
                 {
@@ -229,12 +232,15 @@ namespace ZALRELIO.Tests
                     Assert.Equal("1", Field<TextBox>(main, "DacTextBox").Text);
                     Assert.Equal("0", Field<TextBox>(main, "textBoxDacOfco1").Text);
 
-                    // The ammeter shows 4 and 20.4 for 4 and 20 wanted: gain 16/16.4, offset 4 - gain * 4.
+                    // From gain 2, offset 1 the ammeter shows 4 and 20.4 for 4 and 20 wanted:
+                    // k = 16 / 16.4, gain 2k, offset 1 + 2 * 4 - 2k * 4 = 9 - 8k.
+                    Field<TextBox>(main, "DacTextBox").Text = "2";
+                    Field<TextBox>(main, "textBoxDacOfco1").Text = "1";
                     Gui.Answer(() => Gui.Handle(main, "buttonDacCal1_Click"), dialog => Calibrate(dialog, "4", "20.4"));
                     Assert.Contains("S1DOUT14.00", meter.Received);
                     Assert.Contains("S1DOUT120.00", meter.Received);
-                    Assert.Equal(16 / 16.4, double.Parse(Field<TextBox>(main, "DacTextBox").Text), 6);
-                    Assert.Equal(4 - 4 * 16 / 16.4, double.Parse(Field<TextBox>(main, "textBoxDacOfco1").Text), 6);
+                    Assert.Equal(2 * 16 / 16.4, double.Parse(Field<TextBox>(main, "DacTextBox").Text), 6);
+                    Assert.Equal(9 - 8 * 16 / 16.4, double.Parse(Field<TextBox>(main, "textBoxDacOfco1").Text), 6);
                 }
                 finally
                 {
