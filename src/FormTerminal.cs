@@ -114,6 +114,7 @@ namespace ZALRELIO
 			{
 				this.serialPort.Write("S" + this.address + this.textBoxCommand.Text + "\r");
 				this.textBoxCommand.Text = "";
+				this.textBoxCommand.Focus();
 			}
 			catch (Exception)
 			{
