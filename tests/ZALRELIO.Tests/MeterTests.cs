@@ -88,16 +88,10 @@ namespace ZALRELIO.Tests
             }
         }
 
-        /// <summary>Uploads the settings above (after an out-of-order set is refused), then clears the form.</summary>
+        /// <summary>Tests the meter, uploads the settings above to it, then clears the form.</summary>
         static void Upload(FormMain main, Meter meter)
         {
             Gui.Answer(() => Gui.Handle(main, "testbutton_Click"));
-            Field<TextBox>(main, "L1textBox").Text = "130";
-            int before = meter.Received.Length;
-            Assert.Equal(new[] { "HH limit must be greater than H limit which must be greater than L limit which must greater than LL limit." },
-                Gui.Answer(() => Gui.Handle(main, "uploadButton_Click")));
-            Assert.Equal(before, meter.Received.Length);
-
             foreach (var setting in Settings)
             {
                 Field<Control>(main, setting.Key).Text = setting.Value;
@@ -122,6 +116,11 @@ namespace ZALRELIO.Tests
                 FormMain main = Connect();
                 try
                 {
+                    Field<TextBox>(main, "L1textBox").Text = "130";
+                    Assert.Equal(new[] { "HH limit must be greater than H limit which must be greater than L limit which must greater than LL limit." },
+                        Gui.Answer(() => Gui.Handle(main, "uploadButton_Click")));
+                    Assert.Empty(meter.Received);
+
                     Upload(main, meter);
                     Assert.Equal("100", Field<TextBox>(main, "HH1textBox").Text);
                     Assert.Equal("Download Complete.", Gui.Answer(() => Gui.Handle(main, "downloadButton_Click")).Last());
