@@ -9,6 +9,7 @@ folder=src/bin/Debug/net48
 stubs/start-meter.sh "$folder" "$@" &
 meter=$!
 trap 'kill $meter' EXIT
+for i in $(seq 50); do [ -e "$folder/COM1" ] && break; sleep 0.1; done
 cd "$folder"
 export MONO_IOMAP=all LD_PRELOAD="$PWD/../../../../stubs/libttyfix.so"
 if [ -n "$DISPLAY" ]; then mono ZALRELIO.exe; else xvfb-run -a mono ZALRELIO.exe; fi
