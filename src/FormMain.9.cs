@@ -108,19 +108,18 @@ namespace ZALRELIO
         /// <summary>
         /// A setting as the meter takes it: a relay row as its four characters, a delay in tenths.
         /// </summary>
-        private string getSetting(string[] setting, int channel)
+        private string getSetting(Control[] fields)
         {
             string value = "";
-            foreach (Control field in settingFields(setting, channel))
+            foreach (Control field in fields)
             {
                 value += field is NumericUpDown ? (Convert.ToSingle(field.Text) * 10f).ToString() : field.Text;
             }
             return value;
         }
 
-        private void setSetting(string[] setting, int channel, string value)
+        private void setSetting(Control[] fields, string value)
         {
-            Control[] fields = settingFields(setting, channel);
             for (int i = 0; i < fields.Length; i++)
             {
                 if (fields.Length > 1)
@@ -146,10 +145,11 @@ namespace ZALRELIO
         {
             foreach (string[] setting in channelSettings)
             {
-                if (settingFields(setting, channel).Length > 0
+                Control[] fields = settingFields(setting, channel);
+                if (fields.Length > 0
                     && (setting.Length == 2 || ((CheckBox)Controls.Find(String.Format(setting[2], channel), true)[0]).Checked))
                 {
-                    spUpload(setting[0] + channel + getSetting(setting, channel));
+                    spUpload(setting[0] + channel + getSetting(fields));
                 }
             }
         }
@@ -162,16 +162,16 @@ namespace ZALRELIO
         {
             foreach (string[] setting in channelSettings)
             {
-                if (setting.Length == 2 && settingFields(setting, channel).Length > 0)
+                Control[] fields = settingFields(setting, channel);
+                if (setting.Length == 2 && fields.Length > 0)
                 {
-                    setSetting(setting, channel, getResponse(setting[0] + channel, 1));
+                    setSetting(fields, getResponse(setting[0] + channel, 1));
                 }
             }
         }
 
         /// <summary>
-        /// Reads one channel from firmware 1.01, which has no per-setting queries: the SHOW and
-        /// SHOWACT listings of that channel.
+        /// Reads one channel from firmware 1.01 through its SHOW and SHOWACT listings.
         /// </summary>
         private void processNotEDump(int channel)
         {
@@ -191,9 +191,9 @@ namespace ZALRELIO
             {
                 foreach (string[] setting in channelSettings)
                 {
+                    int number = Array.IndexOf(numbers, setting[0]);
                     foreach (Control field in settingFields(setting, channel))
                     {
-                        int number = Array.IndexOf(numbers, setting[0]);
                         if (field is ComboBox)
                         {
                             ((ComboBox)field).SelectedIndex = 0;
@@ -235,9 +235,10 @@ namespace ZALRELIO
             {
                 foreach (string[] setting in channelSettings)
                 {
-                    if (settingFields(setting, channel).Length > 0)
+                    Control[] fields = settingFields(setting, channel);
+                    if (fields.Length > 0)
                     {
-                        writeLineWithComment(getSetting(setting, channel), setting[0] + channel);
+                        writeLineWithComment(getSetting(fields), setting[0] + channel);
                     }
                 }
             }
@@ -281,9 +282,10 @@ namespace ZALRELIO
             {
                 foreach (string[] setting in channelSettings)
                 {
-                    if (settingFields(setting, channel).Length > 0)
+                    Control[] fields = settingFields(setting, channel);
+                    if (fields.Length > 0)
                     {
-                        setSetting(setting, channel, readLineWithComment());
+                        setSetting(fields, readLineWithComment());
                     }
                 }
             }
