@@ -327,7 +327,7 @@ namespace ZALRELIO
                         comboBoxResponse.Text = "NET";
 
                     // The delay shown is the text after the last tab on the response-mode line.
-                    numericUpDownIDelay.Text = show.Substring(show.LastIndexOf("\t") + 1);
+                    numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
                     // Sends CR every 100 ms until the '*' prompt appears, so the rest of the
                     // listing is flushed before the next command. This loop has no limit on how
@@ -373,7 +373,7 @@ namespace ZALRELIO
                     else
                         comboBoxResponse.Text = "NET";
 
-                    numericUpDownIDelay.Text = show.Substring(show.LastIndexOf("\t") + 1);
+                    numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
                     while (!serialPort1.ReadExisting().Contains("*"))
                     {

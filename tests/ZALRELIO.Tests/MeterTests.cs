@@ -166,6 +166,32 @@ namespace ZALRELIO.Tests
             }
         }
 
+        [Fact]
+        public void SettingsSavedAfterTestOpenAgain()
+        {
+            string file = Path.GetFullPath("tested.otk");
+            File.Delete(file);
+            using (new Meter())
+            {
+                FormMain main = Connect();
+                try
+                {
+                    Gui.Answer(() => Gui.Handle(main, "testbutton_Click"));
+                    Field<TextBox>(main, "HH1textBox").Text = "150";
+                    Gui.Answer(() => Gui.Handle(main, "saveAsToolStripMenuItem_Click"), dialog => Gui.ChooseFile(dialog, file), "Yes");
+                    Gui.Call(main, "loadDefaultValues");
+                    Field<NumericUpDown>(main, "numericUpDownIDelay").Text = "9";
+                    Gui.Answer(() => Gui.Handle(main, "openToolStripMenuItem_Click"), dialog => Gui.ChooseFile(dialog, file));
+                    Assert.Equal("0", Field<NumericUpDown>(main, "numericUpDownIDelay").Text);
+                    Assert.Equal("150", Field<TextBox>(main, "HH1textBox").Text);
+                }
+                finally
+                {
+                    Gui.Close(main);
+                }
+            }
+        }
+
         /// <summary>Takes both points of an open FormInitCal: Low and High with the actual values, then OK.</summary>
         static void Calibrate(Form dialog, string low, string high, string inputs = null)
         {
