@@ -25,6 +25,7 @@ namespace ZALRELIO
                 // ShowDialog is modal and blocks until the dialog closes, so FormPassword.unlocked
                 // below holds the result of this attempt.
                 passWord.ShowDialog();        
+                passWord.Dispose();
                 // The result is read from a static member of FormPassword, not from the dialog
                 // instance, so it can keep the value of an earlier attempt.
                 if (FormPassword.unlocked)
@@ -419,6 +420,8 @@ namespace ZALRELIO
                 //find picture
                 char cPartC = Convert.ToChar(ModelNumber.Substring(0, 1));
                
+                // The picture shown so far is disposed once it is replaced, which also frees its file.
+                System.Drawing.Image oldPicture = pictureBoxMeter.Image;
                 // The first place looked is a Pictures folder beside the executable.
                 if (System.IO.File.Exists(picturePath + @"\Pictures\" + cPartC + ".jpg"))
                 {
@@ -445,6 +448,8 @@ namespace ZALRELIO
                         pictureBoxMeter.Invalidate();
                     }
                 }
+                if (oldPicture != null)
+                    oldPicture.Dispose();
                 // The second character '1' or '4' sets a minimum character delay.
                 if (Convert.ToChar(ModelNumber.Substring(1, 1)) == '1' || Convert.ToChar(ModelNumber.Substring(1, 1)) == '4')
                 {
@@ -862,37 +867,37 @@ namespace ZALRELIO
         }
 
         /// <summary>
-        /// Enables the analog output groups for the first outputs, up to the given count. Counts
-        /// above 3 fall into the default and enable all four.
+        /// Enables the analog output groups for the first outputs, up to the given count. Zero
+        /// disables all four; counts above 3 fall into the default and enable all four.
         /// </summary>
         private void setDAC(int numberOfChannels)
         {
             switch (numberOfChannels)
             {
                 case 0:
-                    groupBoxDacCal1.Enabled = true;
-                    groupBoxDacCal2.Enabled = true;
-                    groupBoxDAC1.Enabled = true;
-                    groupBoxPID1.Enabled = true;
-                    groupBoxPIDStatus1.Enabled = true;
+                    groupBoxDacCal1.Enabled = false;
+                    groupBoxDacCal2.Enabled = false;
+                    groupBoxDAC1.Enabled = false;
+                    groupBoxPID1.Enabled = false;
+                    groupBoxPIDStatus1.Enabled = false;
 
-                    groupBoxDacCal3.Enabled = true;
-                    groupBoxDacCal4.Enabled = true;
-                    groupBoxDAC2.Enabled = true;
-                    groupBoxPID2.Enabled = true;
-                    groupBoxPIDStatus2.Enabled = true;
+                    groupBoxDacCal3.Enabled = false;
+                    groupBoxDacCal4.Enabled = false;
+                    groupBoxDAC2.Enabled = false;
+                    groupBoxPID2.Enabled = false;
+                    groupBoxPIDStatus2.Enabled = false;
 
-                    groupBoxDacCal5.Enabled = true;
-                    groupBoxDacCal6.Enabled = true;
-                    groupBoxDAC3.Enabled = true;
-                    groupBoxPID3.Enabled = true;
-                    groupBoxPIDStatus3.Enabled = true;
+                    groupBoxDacCal5.Enabled = false;
+                    groupBoxDacCal6.Enabled = false;
+                    groupBoxDAC3.Enabled = false;
+                    groupBoxPID3.Enabled = false;
+                    groupBoxPIDStatus3.Enabled = false;
 
-                    groupBoxDacCal7.Enabled = true;
-                    groupBoxDacCal8.Enabled = true;
-                    groupBoxDAC4.Enabled = true;
-                    groupBoxPID4.Enabled = true;
-                    groupBoxPIDStatus4.Enabled = true;
+                    groupBoxDacCal7.Enabled = false;
+                    groupBoxDacCal8.Enabled = false;
+                    groupBoxDAC4.Enabled = false;
+                    groupBoxPID4.Enabled = false;
+                    groupBoxPIDStatus4.Enabled = false;
 
                     break;
                 // One output enables only the first set of five groups. Groups for higher outputs

@@ -32,12 +32,11 @@ namespace ZALRELIO
                 saveFileDialog1.FileName = NameOfFile;
             }
             DialogResult r = saveFileDialog1.ShowDialog();
-            // The dialog's FileName is read back and saveConfiguration runs before the result is
-            // checked. Only enabling Save depends on the user pressing OK.
-            NameOfFile = saveFileDialog1.FileName;
-            saveConfiguration(NameOfFile);
+            // Only a name the user confirmed with OK is kept and written; Cancel leaves both alone.
             if (r == DialogResult.OK) 
             {
+                NameOfFile = saveFileDialog1.FileName;
+                saveConfiguration(NameOfFile);
                 saveToolStripMenuItem.Enabled = true;
             }
         }
@@ -339,6 +338,7 @@ namespace ZALRELIO
                 // The image is placed at the top-left margin. The paper's own unprintable margins
                 // are not taken into account.
                 e.Graphics.DrawImage(bitmap, this.pageSetupDialog1.PageSettings.Margins.Left, this.pageSetupDialog1.PageSettings.Margins.Top, aspectedWidth, aspectedHeight);
+                bitmap.Dispose();
             }
             catch (Exception excep)
             {
@@ -532,6 +532,7 @@ namespace ZALRELIO
                         e.HasMorePages = true;
                     }
                 }
+                bitmap.Dispose();
             }
             catch (Exception excep)
             {

@@ -227,9 +227,11 @@ namespace ZALRELIO
                         testbutton.Enabled = true;
                         downloadButton.Enabled = false;
                         uploadButton.Enabled = false;
+                        serialPort1.Close();
+                        progressBar1.Value = 0;
+                        return;
                     }
-                    // This runs even when processShow failed, so "Download Complete" is shown and
-                    // the buttons are re-enabled after the error as well.
+                    // Reached only when processShow accepted the listing.
                     serialPort1.Close();
                     progressBar1.Value = 0;
                     MessageBox.Show("Download Complete.", "Meter Response", MessageBoxButtons.OK);
@@ -272,41 +274,49 @@ namespace ZALRELIO
         /// <summary>
         /// Checks that limits are in order before anything is sent: DL &lt;= DH, LL &lt;= L &lt;= H
         /// &lt;= HH, and UR &lt;= OR, for all four channels. Equal values pass. Every box must
-        /// parse as a number, even for channels the model lacks, or Convert throws outside the try
-        /// block.
+        /// parse as a number, even for channels the model lacks; one that does not stops the
+        /// upload with the error box.
         /// </summary>
         private void uploadButton_Click(object sender, EventArgs e)
         {
-            if (Convert.ToSingle(textBoxDL1.Text) > Convert.ToSingle(textBoxDH1.Text)
-                || Convert.ToSingle(textBoxDL2.Text) > Convert.ToSingle(textBoxDH2.Text)
-                || Convert.ToSingle(textBoxDL3.Text) > Convert.ToSingle(textBoxDH3.Text)
-                || Convert.ToSingle(textBoxDL4.Text) > Convert.ToSingle(textBoxDH4.Text))
+            try
             {
-                MessageBox.Show("DH limit must be greater than DL limit.", "ERROR", MessageBoxButtons.OK);
-                return;
+                if (Convert.ToSingle(textBoxDL1.Text) > Convert.ToSingle(textBoxDH1.Text)
+                    || Convert.ToSingle(textBoxDL2.Text) > Convert.ToSingle(textBoxDH2.Text)
+                    || Convert.ToSingle(textBoxDL3.Text) > Convert.ToSingle(textBoxDH3.Text)
+                    || Convert.ToSingle(textBoxDL4.Text) > Convert.ToSingle(textBoxDH4.Text))
+                {
+                    MessageBox.Show("DH limit must be greater than DL limit.", "ERROR", MessageBoxButtons.OK);
+                    return;
+                }
+                if (Convert.ToSingle(LL1textBox.Text) > Convert.ToSingle(L1textBox.Text)
+                    || Convert.ToSingle(L1textBox.Text) > Convert.ToSingle(H1textBox.Text)
+                    || Convert.ToSingle(H1textBox.Text) > Convert.ToSingle(HH1textBox.Text)
+                    || Convert.ToSingle(LL2textBox.Text) > Convert.ToSingle(L2textBox.Text)
+                    || Convert.ToSingle(L2textBox.Text) > Convert.ToSingle(H2textBox.Text)
+                    || Convert.ToSingle(H2textBox.Text) > Convert.ToSingle(HH2textBox.Text)
+                    || Convert.ToSingle(LL3textBox.Text) > Convert.ToSingle(L3textBox.Text)
+                    || Convert.ToSingle(L3textBox.Text) > Convert.ToSingle(H3textBox.Text)
+                    || Convert.ToSingle(H3textBox.Text) > Convert.ToSingle(HH3textBox.Text)
+                    || Convert.ToSingle(LL4textBox.Text) > Convert.ToSingle(L4textBox.Text)
+                    || Convert.ToSingle(L4textBox.Text) > Convert.ToSingle(H4textBox.Text)
+                    || Convert.ToSingle(H4textBox.Text) > Convert.ToSingle(HH4textBox.Text))
+                {
+                    MessageBox.Show("HH limit must be greater than H limit which must be greater than L limit which must greater than LL limit.", "ERROR", MessageBoxButtons.OK);
+                    return;
+                }
+                if (Convert.ToSingle(UR1textBox.Text) > Convert.ToSingle(OR1textBox.Text)
+                    || Convert.ToSingle(UR2textBox.Text) > Convert.ToSingle(OR2textBox.Text)
+                    || Convert.ToSingle(UR3textBox.Text) > Convert.ToSingle(OR3textBox.Text)
+                    || Convert.ToSingle(UR4textBox.Text) > Convert.ToSingle(OR4textBox.Text))
+                {
+                    MessageBox.Show("OR limit must be greater than UR limit.", "ERROR", MessageBoxButtons.OK);
+                    return;
+                }
             }
-            if (Convert.ToSingle(LL1textBox.Text) > Convert.ToSingle(L1textBox.Text)
-                || Convert.ToSingle(L1textBox.Text) > Convert.ToSingle(H1textBox.Text)
-                || Convert.ToSingle(H1textBox.Text) > Convert.ToSingle(HH1textBox.Text)
-                || Convert.ToSingle(LL2textBox.Text) > Convert.ToSingle(L2textBox.Text)
-                || Convert.ToSingle(L2textBox.Text) > Convert.ToSingle(H2textBox.Text)
-                || Convert.ToSingle(H2textBox.Text) > Convert.ToSingle(HH2textBox.Text)
-                || Convert.ToSingle(LL3textBox.Text) > Convert.ToSingle(L3textBox.Text)
-                || Convert.ToSingle(L3textBox.Text) > Convert.ToSingle(H3textBox.Text)
-                || Convert.ToSingle(H3textBox.Text) > Convert.ToSingle(HH3textBox.Text)
-                || Convert.ToSingle(LL4textBox.Text) > Convert.ToSingle(L4textBox.Text)
-                || Convert.ToSingle(L4textBox.Text) > Convert.ToSingle(H4textBox.Text)
-                || Convert.ToSingle(H4textBox.Text) > Convert.ToSingle(HH4textBox.Text))
+            catch (FormatException)
             {
-                MessageBox.Show("HH limit must be greater than H limit which must be greater than L limit which must greater than LL limit.", "ERROR", MessageBoxButtons.OK);
-                return;
-            }
-            if (Convert.ToSingle(UR1textBox.Text) > Convert.ToSingle(OR1textBox.Text)
-                || Convert.ToSingle(UR2textBox.Text) > Convert.ToSingle(OR2textBox.Text)
-                || Convert.ToSingle(UR3textBox.Text) > Convert.ToSingle(OR3textBox.Text)
-                || Convert.ToSingle(UR4textBox.Text) > Convert.ToSingle(OR4textBox.Text))
-            {
-                MessageBox.Show("OR limit must be greater than UR limit.", "ERROR", MessageBoxButtons.OK);
+                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
                 return;
             }
             if (MessageBox.Show("The following action will permantly overwrite all meter settings, are you sure?", "UPLOAD", MessageBoxButtons.YesNoCancel) != DialogResult.Yes)
@@ -343,7 +353,7 @@ namespace ZALRELIO
                     if (unlocked && Convert.ToSingle(firmwareRevisiontextBox.Text) > 1.01)
                     {
                         spUpload("\u001B");
-                        spWrite("DEFAULT");
+                        spUpload("DEFAULT");
                         Thread.Sleep(250);
                         serialPort1.ReadExisting();
                         spUpload("SETUP" + ModelNumber);
@@ -637,17 +647,17 @@ namespace ZALRELIO
                 }
                 while (true)
                 {
-                    // received is not reset between attempts. A '?' left over from an earlier
-                    // attempt ends the next wait at once, without reading what the meter replied
-                    // to the resend.
+                    // received is reset after each attempt, so every resend waits for the meter's
+                    // own reply to it.
                     if (received == '*')
                     {
                         acknowledged = true;
                         break;
                     }
                     // Each wait pass costs about 2 ms when no byte is pending, so 500 idle passes
-                    // give up after roughly one second. A '.' resets the count, so a meter that
-                    // keeps sending dots can hold this loop open indefinitely.
+                    // give up after roughly one second. Each '.' resets the count once, so a meter
+                    // that keeps sending dots holds this loop open, and one that goes silent after
+                    // a dot is given up on.
                     if (received == '?' || waitCount >= 500)
                     {
                         break;
@@ -665,6 +675,7 @@ namespace ZALRELIO
                             progressBar1.Value = progressBar1.Value + 1;
                         }
                         waitCount = 0;
+                        received = '\0';
                     }
                     if (serialPort1.BytesToRead != 0)
                     {
@@ -683,6 +694,7 @@ namespace ZALRELIO
                 }
                 Thread.Sleep(100);
                 waitCount = 0;
+                received = '\0';
             } while (attempt <= 10);
 
             if (!acknowledged)
@@ -726,7 +738,7 @@ namespace ZALRELIO
         /// <summary>
         /// Same protocol as spUpload, but with a fixed 500 ms pause before listening and a shorter
         /// wait: 100 passes of about 5 ms each. It also reports every unacknowledged command, BAUD
-        /// included. received is likewise carried over between attempts.
+        /// included. received is likewise reset after each attempt.
         /// </summary>
         private void spUploadUntilSuccess(string command)
         {
@@ -791,6 +803,7 @@ namespace ZALRELIO
                 }
                 Thread.Sleep(250);
                 waitCount = 0;
+                received = '\0';
             } while (attempt <= 10);
 
             if (!acknowledged)

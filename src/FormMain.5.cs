@@ -77,17 +77,18 @@ namespace ZALRELIO
                 w.WriteLine(msg);
                 w.Close();
             }
-            // Both branches keep only the text from the first '\n' onward. This drops the echoed
-            // command line, whether or not the echo matched.
+            // Both branches keep only the text after the first '\n'. This drops the echoed
+            // command line, whether or not the echo matched; a reply with no '\n', or none at all,
+            // is kept whole.
             if (msg.Contains(tempCommand))
             {
-                msg = msg.Substring(msg.IndexOf('\n'));
+                msg = msg.Substring(msg.IndexOf('\n') + 1);
                 msg = removeCRandNL(msg);
                 return removeCRandNL(msg);
             }
             else
             {
-                msg = msg.Substring(msg.IndexOf('\n'));
+                msg = msg.Substring(msg.IndexOf('\n') + 1);
                 msg = removeCRandNL(msg);
                 return removeCRandNL(msg);
             }
@@ -96,7 +97,7 @@ namespace ZALRELIO
         }
 
         /// <summary>
-        /// Strips CR and LF, then rewrites anything that parses as a float in the current culture
+        /// Strips CR and LF, then rewrites anything that parses as a double in the current culture
         /// in its shortest form. For example, "005.50" becomes "5.5" and "0010" becomes "10". Text
         /// that isn't a number is returned unchanged apart from the line breaks.
         /// </summary>
@@ -106,10 +107,10 @@ namespace ZALRELIO
             response = response.Replace("\n", "");
             response = response.Replace("\r\n", "");
             response = response.Replace(Environment.NewLine, "");
-            float floatResponse;
-            if (float.TryParse(response, out floatResponse))    
+            double floatResponse;
+            if (double.TryParse(response, out floatResponse))    
             {
-                Single temp = floatResponse;
+                Double temp = floatResponse;
                 response = temp.ToString();
             }
             return response;
@@ -330,12 +331,16 @@ namespace ZALRELIO
                     numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
                     // Sends CR every 100 ms until the '*' prompt appears, so the rest of the
-                    // listing is flushed before the next command. This loop has no limit on how
-                    // many times it repeats.
+                    // listing is flushed before the next command. A meter that stays silent for
+                    // the port's read timeout ends the wait, as ReadLine does, with a TimeoutException.
+                    int waited = 0;
                     while (!serialPort1.ReadExisting().Contains("*"))
                     {
+                        if (waited >= serialPort1.ReadTimeout)
+                            throw new TimeoutException();
                         serialPort1.Write("\r");
                         Thread.Sleep(100);
+                        waited += 100;
                     }
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
@@ -375,10 +380,14 @@ namespace ZALRELIO
 
                     numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
+                    int waited = 0;
                     while (!serialPort1.ReadExisting().Contains("*"))
                     {
+                        if (waited >= serialPort1.ReadTimeout)
+                            throw new TimeoutException();
                         serialPort1.Write("\r");
                         Thread.Sleep(100);
+                        waited += 100;
                     }
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
@@ -638,12 +647,16 @@ namespace ZALRELIO
                 textBoxMOVERRANGE2.Text = removeCRandNL(serialPort1.ReadLine()).Substring(12);
                 textBoxMUNDERRANGE2.Text = removeCRandNL(serialPort1.ReadLine()).Substring(13);
             }
-            // Sends CR until the '*' prompt returns, which drains what is left of the listing.
-            // This loop has no limit on how many times it repeats.
+            // Sends CR until the '*' prompt returns, which drains what is left of the listing. A
+            // meter that stays silent for the port's read timeout ends the wait with a TimeoutException.
+            int waited = 0;
             while (!serialPort1.ReadExisting().Contains("*"))
             {
+                if (waited >= serialPort1.ReadTimeout)
+                    throw new TimeoutException();
                 serialPort1.Write("\r");
                 Thread.Sleep(100);
+                waited += 100;
             }
         }
     }

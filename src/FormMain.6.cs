@@ -77,23 +77,23 @@ namespace ZALRELIO
 				// HH:		+0091.0	}100.2	+100.2	4093	{		warning
 				string temp2 = serialPort1.ReadLine();
 				// Three tab skips, then cutting at the next tab, take the fourth tab-delimited
-				// field. For "HH:\t\t+0091.0\t}100.2\t+100.2\t4093" the fields are "HH:", "",
-				// "+0091.0", "}100.2", so the value kept is "}100.2". Any change in the number of
+				// field. A bracket the meter puts before the value, joined to it or in a field of
+				// its own, is passed over: "HH:\t\t+0091.0\t}100.2\t+100.2\t4093" gives "100.2" and
+				// "L:\t\t-0100.0\t}\t1.7\t 01.7" gives "1.7". Any other change in the number of
 				// tabs changes which column is read.
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				// The field is divided by 10 before display, so 4015 would show as 401.5.
-				// Convert.ToSingle uses the current culture and throws on text such as "}100.2",
-				// which leaves the rest of the screen unread.
+				// Convert.ToSingle uses the current culture.
 				float HH = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownHH1.Text = HH.ToString();
 				// H:		+0075.0	 98.3	 98.3	4015	++
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float H = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownH1.Text = H.ToString();
@@ -101,7 +101,7 @@ namespace ZALRELIO
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float L = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownL1.Text = L.ToString();
@@ -109,7 +109,7 @@ namespace ZALRELIO
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float LL = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownLL1.Text = LL.ToString();
@@ -162,12 +162,16 @@ namespace ZALRELIO
 				EQNSP1textBox.Text = temp.Substring(temp.IndexOf("=") + 2);
 
 				// Keeps pressing Enter until the device echoes a "*", which the code treats as
-				// being back at the monitor screen. If the "*" never arrives this loop does not
-				// end.
+				// being back at the monitor screen. If the "*" does not arrive within the port's
+				// read timeout, a TimeoutException ends the wait, as ReadLine would.
 				if ( !serialPort1.ReadExisting().Contains("*") ){
+					int waited = 0;
 					do {
+						if ( waited >= serialPort1.ReadTimeout )
+							throw new TimeoutException();
 						serialPort1.Write("\r"); //Enter to move to next screen
 						Thread.Sleep(100);
+						waited += 100;
 					} while(!serialPort1.ReadExisting().Contains("*")); //back to independent monitor screen
 				}
 			}
@@ -220,7 +224,7 @@ namespace ZALRELIO
 				string temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float HH = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownHH2.Text = HH.ToString();
@@ -228,7 +232,7 @@ namespace ZALRELIO
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float H = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownH2.Text = H.ToString();
@@ -236,7 +240,7 @@ namespace ZALRELIO
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float L = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownL2.Text = L.ToString();
@@ -244,7 +248,7 @@ namespace ZALRELIO
 				temp2 = serialPort1.ReadLine();
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
 				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
-				temp2 = temp2.Substring(temp2.IndexOf("\t")+1);
+				temp2 = temp2.Substring(temp2.IndexOf("\t")+1).TrimStart('}', '{', '\t');
 				temp2 = temp2.Substring(0,temp2.IndexOf("\t"));
 				float LL = (System.Convert.ToSingle(temp2)/10);
 				numericUpDownLL2.Text = LL.ToString();
@@ -292,9 +296,13 @@ namespace ZALRELIO
 				EQNSP2textBox.Text = temp.Substring(temp.IndexOf("=") + 2);
 
 				if ( !serialPort1.ReadExisting().Contains("*") ){
+					int waited = 0;
 					do {
+						if ( waited >= serialPort1.ReadTimeout )
+							throw new TimeoutException();
 						serialPort1.Write("\r"); //Enter to move to next screen
 						Thread.Sleep(100);
+						waited += 100;
 					} while(!serialPort1.ReadExisting().Contains("*")); //back to independent monitor screen
 				}
 			}
@@ -871,8 +879,8 @@ namespace ZALRELIO
 				}
 			}
 			catch (Exception Ex) { Ex.ToString();
-				// If H1textBox itself is not numeric, this conversion throws again, this time
-				// outside the catch.
+				// If H1textBox itself is not numeric, it is taken as 0 first.
+				NonDigits(H1textBox);
 				HH1textBox.Text = Convert.ToDouble(H1textBox.Text).ToString();
 				MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL"
 					, "Limit Error");

@@ -52,8 +52,9 @@ namespace ZALRELIO
             {
                 ex.ToString();
                 // The comparison threw, usually because a field is empty or not a number. This
-                // falls back the same way as the failed check. If L1 is also not a number, this
-                // line throws again out of the handler.
+                // falls back the same way as the failed check, with L1 taken as 0 when it is not a
+                // number either.
+                NonDigits(L1textBox);
                 H1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -100,6 +101,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(LL1textBox);
                 L1textBox.Text = Convert.ToDouble(LL1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -148,6 +150,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L1textBox);
                 LL1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -197,6 +200,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(H2textBox);
                 HH2textBox.Text = Convert.ToDouble(H2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -243,6 +247,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L2textBox);
                 H2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -289,6 +294,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(LL2textBox);
                 L2textBox.Text = Convert.ToDouble(LL2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -332,6 +338,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L2textBox);
                 LL2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -375,6 +382,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(H3textBox);
                 HH3textBox.Text = Convert.ToDouble(H3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -418,6 +426,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L3textBox);
                 H3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -461,6 +470,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(LL3textBox);
                 L3textBox.Text = Convert.ToDouble(LL3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -504,6 +514,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L3textBox);
                 LL3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -547,6 +558,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(H4textBox);
                 HH4textBox.Text = Convert.ToDouble(H4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -590,6 +602,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L4textBox);
                 H4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -633,6 +646,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(LL4textBox);
                 L4textBox.Text = Convert.ToDouble(LL4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -676,6 +690,7 @@ namespace ZALRELIO
             catch (Exception ex)
             {
                 ex.ToString();
+                NonDigits(L4textBox);
                 LL4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
                 gunTab.ImageIndex = 1;
@@ -1263,6 +1278,7 @@ namespace ZALRELIO
                     DacTextBox.Text = Tempcal.textBoxGaco.Text;
                     textBoxDacOfco1.Text = Tempcal.textBoxOfco.Text;
                 }
+                Tempcal.Dispose();
                 progressBar1.Value = 0;
 
                 // The buttons are re-enabled on both the success and error paths. All four are

@@ -92,6 +92,7 @@ namespace ZALRELIO
                     textBoxDacGaco2.Text = dac.textBoxGaco.Text;
                     textBoxDacOfco2.Text = dac.textBoxOfco.Text;
                 }
+                dac.Dispose();
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;
@@ -145,6 +146,7 @@ namespace ZALRELIO
                     textBoxDacGaco3.Text = dac.textBoxGaco.Text;
                     textBoxDacOfco3.Text = dac.textBoxOfco.Text;
                 }
+                dac.Dispose();
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;
@@ -196,6 +198,7 @@ namespace ZALRELIO
                     textBoxDacGaco4.Text = dac.textBoxGaco.Text;
                     textBoxDacOfco4.Text = dac.textBoxOfco.Text;
                 }
+                dac.Dispose();
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;
@@ -233,21 +236,23 @@ namespace ZALRELIO
             FormModel formModelNumber = new FormModel();
             formModelNumber.menuStrip1.Visible = false;
 
-            // ModelNumber must hold at least 11 characters here. A shorter string, including the
-            // empty default set in the static constructor, makes Substring throw
-            // ArgumentOutOfRangeException. Each character goes to its own combo box, from position
-            // 4 to position 14.
-            formModelNumber.comboBoxModel4.Text = FormMain.ModelNumber.Substring(0, 1);
-            formModelNumber.comboBoxModel5.Text = FormMain.ModelNumber.Substring(1, 1);
-            formModelNumber.comboBoxModel6.Text = FormMain.ModelNumber.Substring(2, 1);
-            formModelNumber.comboBoxModel7.Text = FormMain.ModelNumber.Substring(3, 1);
-            formModelNumber.comboBoxModel8.Text = FormMain.ModelNumber.Substring(4, 1);
-            formModelNumber.comboBoxModel9.Text = FormMain.ModelNumber.Substring(5, 1);
-            formModelNumber.comboBoxModel10.Text = FormMain.ModelNumber.Substring(6, 1);
-            formModelNumber.comboBoxModel11.Text = FormMain.ModelNumber.Substring(7, 1);
-            formModelNumber.comboBoxModel12.Text = FormMain.ModelNumber.Substring(8, 1);
-            formModelNumber.comboBoxModel13.Text = FormMain.ModelNumber.Substring(9, 1);
-            formModelNumber.comboBoxModel14.Text = FormMain.ModelNumber.Substring(10, 1);
+            // Each character of an 11-character ModelNumber goes to its own combo box, from
+            // position 4 to position 14. A shorter one, such as the empty default set in the static
+            // constructor before any model is chosen, leaves the boxes empty.
+            if (FormMain.ModelNumber.Length >= 11)
+            {
+                formModelNumber.comboBoxModel4.Text = FormMain.ModelNumber.Substring(0, 1);
+                formModelNumber.comboBoxModel5.Text = FormMain.ModelNumber.Substring(1, 1);
+                formModelNumber.comboBoxModel6.Text = FormMain.ModelNumber.Substring(2, 1);
+                formModelNumber.comboBoxModel7.Text = FormMain.ModelNumber.Substring(3, 1);
+                formModelNumber.comboBoxModel8.Text = FormMain.ModelNumber.Substring(4, 1);
+                formModelNumber.comboBoxModel9.Text = FormMain.ModelNumber.Substring(5, 1);
+                formModelNumber.comboBoxModel10.Text = FormMain.ModelNumber.Substring(6, 1);
+                formModelNumber.comboBoxModel11.Text = FormMain.ModelNumber.Substring(7, 1);
+                formModelNumber.comboBoxModel12.Text = FormMain.ModelNumber.Substring(8, 1);
+                formModelNumber.comboBoxModel13.Text = FormMain.ModelNumber.Substring(9, 1);
+                formModelNumber.comboBoxModel14.Text = FormMain.ModelNumber.Substring(10, 1);
+            }
 
 
 
@@ -418,16 +423,18 @@ namespace ZALRELIO
 
         /// <summary>
         /// Digits from either the main keyboard or the number pad are accepted, together with E for
-        /// exponents, minus, decimal point and Backspace. Any other key shows the error box. The
+        /// exponents, minus, decimal point, Backspace, Delete and the arrow, Home and End keys. Any
+        /// other key is not typed and shows the error box once the key is handled: a box shown
+        /// within the handler would let the key's character reach the field while it is open. The
         /// same key list is repeated in the handlers below.
         /// </summary>
         private void TableAndPolytextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
+            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
             {
-
-                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
+                e.SuppressKeyPress = true;
+                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
             }
 
         }
@@ -435,38 +442,38 @@ namespace ZALRELIO
         private void CalibrationBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
+            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
             {
-
-                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
+                e.SuppressKeyPress = true;
+                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
             }
         }
 
         private void EquationTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
+            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
             {
-
-                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
+                e.SuppressKeyPress = true;
+                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
             }
         }
         private void DisplayTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
+            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
             {
-
-                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
+                e.SuppressKeyPress = true;
+                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
             }
         }
         private void DacTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
+            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
             {
-
-                MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK);
+                e.SuppressKeyPress = true;
+                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
             }
         }
     }

@@ -61,6 +61,7 @@ namespace ZALRELIO
                 }
                 while (!FormModel.done);
              }
+            formModel.Dispose();
             // sets the print paramenters
             pageSetupDialog1.PageSettings.Margins.Left = 25;
             pageSetupDialog1.PageSettings.Margins.Right = 25;

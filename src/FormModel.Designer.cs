@@ -558,9 +558,11 @@ namespace ZALRELIO
 
 		private void buttonOK_Click(object sender, EventArgs e)
 		{
-			justClose = false;
 			if (!this.comboBoxModel4.Text.Equals("") && !this.comboBoxModel5.Text.Equals("") && !this.comboBoxModel6.Text.Equals("") && !this.comboBoxModel7.Text.Equals("") && !this.comboBoxModel8.Text.Equals("") && !this.comboBoxModel9.Text.Equals("") && !this.comboBoxModel10.Text.Equals("") && !this.comboBoxModel11.Text.Equals("") && !this.comboBoxModel12.Text.Equals("") && !this.comboBoxModel13.Text.Equals("") && !this.comboBoxModel14.Text.Equals(""))
 			{
+				// justClose is cleared only for a complete model, so closing the window after the
+				// message below still counts as Exit.
+				justClose = false;
 				done = true;
 				// The OK result is set here, once the fields are checked, rather than on the button:
 				// Mono closes a dialog as soon as a button's DialogResult is set, before its Click

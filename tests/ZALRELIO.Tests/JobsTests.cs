@@ -31,6 +31,12 @@ namespace ZALRELIO.Tests
                 Assert.Equal("NTM00020003000$MODEL", File.ReadLines(file).First());
                 Assert.Contains("--3-$RLYHH2", File.ReadLines(file));
 
+                // Save As cancelled writes nothing and keeps the file's name.
+                Field<TextBox>(main, "HH1textBox").Text = "130";
+                Gui.Answer(() => Gui.Handle(main, "saveAsToolStripMenuItem_Click"), dialog => Gui.ChooseFile(dialog, null));
+                Assert.DoesNotContain("130$HH1", File.ReadLines(file));
+                Assert.Equal(file, Field<TextBox>(main, "FileNametextBox").Text);
+
                 Field<TextBox>(main, "HH1textBox").Text = "140";
                 Gui.Handle(main, "saveToolStripMenuItem_Click");
                 Assert.Contains("140$HH1", File.ReadLines(file));
@@ -117,6 +123,13 @@ namespace ZALRELIO.Tests
                 Assert.True(Field<GroupBox>(main, "groupBoxDAC3").Enabled);
                 Assert.False(Field<GroupBox>(main, "groupBoxDAC4").Enabled);
                 Assert.Equal("5", Gui.Get<ToolStripComboBox>(main, "toolStripComboBoxCharacterDelay").Text);
+
+                // Before any model is set the dialog opens empty; a model without analog outputs enables none.
+                Gui.Set(typeof(FormMain), "ModelNumber", "");
+                Gui.Answer(() => Gui.Handle(main, "modelNumberToolStripMenuItem_Click"), dialog => Gui.ChooseModel((FormModel)dialog, "00020000000"));
+                Assert.Equal("NTM00020000000", Field<TextBox>(main, "modelNumbertextBox").Text);
+                Assert.False(Field<GroupBox>(main, "groupBoxDAC1").Enabled);
+                Assert.False(Field<GroupBox>(main, "groupBoxPID1").Enabled);
             }
             finally
             {
@@ -146,9 +159,21 @@ namespace ZALRELIO.Tests
                 Assert.Equal(0, gunTab.ImageIndex);
                 Assert.False(Gui.Get<bool>(typeof(FormMain), "saved"));
 
+                // A limit left empty, as a settings file can leave it, counts as 0 when HH is checked against it.
+                Field<TextBox>(main, "H1textBox").Text = "";
+                Field<TextBox>(main, "HH1textBox").Text = "50";
+                Assert.Equal(new[] { "Limits need to assigned as follows:\nHH > H > L > LL" }, Gui.Answer(() => Gui.Handle(main, "HH1textBox_LostFocus")));
+                Assert.Equal("0", Field<TextBox>(main, "HH1textBox").Text);
+
                 TextBox box = Field<TextBox>(main, "textBoxDL1");
-                Assert.Equal(new[] { "Field Must Contain a Number." }, Gui.Answer(() => Gui.Call(main, "DisplayTextBox_KeyDown", box, new KeyEventArgs(Keys.A))));
-                Assert.Empty(Gui.Answer(() => Gui.Call(main, "DisplayTextBox_KeyDown", box, new KeyEventArgs(Keys.D7))));
+                KeyEventArgs letter = new KeyEventArgs(Keys.A);
+                // The error box opens once the key is handled, and the key is not typed.
+                Assert.Equal(new[] { "Field Must Contain a Number." }, Gui.Answer(() => { Gui.Call(main, "DisplayTextBox_KeyDown", box, letter); Application.DoEvents(); }));
+                Assert.True(letter.SuppressKeyPress);
+                foreach (Keys key in new[] { Keys.D7, Keys.Delete })
+                {
+                    Assert.Empty(Gui.Answer(() => { Gui.Call(main, "DisplayTextBox_KeyDown", box, new KeyEventArgs(key)); Application.DoEvents(); }));
+                }
 
                 var warning = Gui.Answer(() => Field<ComboBox>(main, "CH2LIMcomboBox").Text = "OFF");
                 Assert.StartsWith("It is recommended that limit checking be enabled.", warning.Single());

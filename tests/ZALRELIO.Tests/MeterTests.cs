@@ -38,6 +38,17 @@ namespace ZALRELIO.Tests
             return Gui.Get<T>(main, name);
         }
 
+        /// <summary>Leaves "S1" on the meter's line, as noise would, so that its next command is rejected once.</summary>
+        static void Garble(FormMain main)
+        {
+            System.IO.Ports.SerialPort port = Gui.Get<System.IO.Ports.SerialPort>(main, "serialPort1");
+            port.PortName = "COM1";
+            port.Open();
+            port.Write("S1");
+            System.Threading.Thread.Sleep(200);
+            port.Close();
+        }
+
         [Fact]
         public void TestAtTheRightAddressEnablesTheMeterJobs()
         {
@@ -80,6 +91,11 @@ namespace ZALRELIO.Tests
 
                     Field<TextBox>(main, "currentPasswordTextBox").Text = "secret";
                     Assert.Equal(new[] { "Meter response valid." }, Gui.Answer(() => Gui.Handle(main, "testbutton_Click")));
+
+                    // The password sent again after one rejection unlocks the meter.
+                    Garble(main);
+                    Assert.Empty(Gui.Answer(() => Field<CheckBox>(main, "recalibrate1CheckBox").Checked = true));
+                    Assert.Equal("1", Field<TextBox>(main, "GACO1Box").Text);
                 }
                 finally
                 {
@@ -116,6 +132,9 @@ namespace ZALRELIO.Tests
                 FormMain main = Connect();
                 try
                 {
+                    Field<TextBox>(main, "textBoxDL3").Text = "";
+                    Assert.Equal(new[] { "Field Must Contain a Number." }, Gui.Answer(() => Gui.Handle(main, "uploadButton_Click")));
+                    Field<TextBox>(main, "textBoxDL3").Text = "0";
                     Field<TextBox>(main, "L1textBox").Text = "130";
                     Assert.Equal(new[] { "HH limit must be greater than H limit which must be greater than L limit which must greater than LL limit." },
                         Gui.Answer(() => Gui.Handle(main, "uploadButton_Click")));
@@ -220,7 +239,8 @@ namespace ZALRELIO.Tests
                 FormMain main = Connect();
                 try
                 {
-                    Field<CheckBox>(main, "recalibrate1CheckBox").Checked = true;
+                    Garble(main);
+                    Assert.Empty(Gui.Answer(() => Field<CheckBox>(main, "recalibrate1CheckBox").Checked = true));
                     Assert.Equal("1", Field<TextBox>(main, "GACO1Box").Text);
                     Assert.Equal("0", Field<TextBox>(main, "OFCO1Box").Text);
 

@@ -27,5 +27,37 @@ namespace ZALRELIO.Tests
                 Gui.Close(main);
             }
         }
+
+        [Fact]
+        public void ClosingTheModelDialogAfterAnIncompleteModelEndsTheProgram()
+        {
+            int shown = 0;
+            FormMain main = null;
+            var messages = Gui.Answer(() => main = new FormMain(), dialog =>
+            {
+                shown++;
+                // Should the dialog show again, it is left through Exit.
+                dialog.VisibleChanged += (sender, e) =>
+                {
+                    if (dialog.Visible)
+                    {
+                        shown++;
+                        dialog.BeginInvoke(new System.Action(() => Gui.Handle(dialog, "exitToolStripMenuItem_Click")));
+                    }
+                };
+                ((FormModel)dialog).buttonOK.PerformClick();
+                dialog.Close();
+            });
+            try
+            {
+                Assert.Equal(new[] { "Please Fill In All Model Options" }, messages);
+                Assert.Equal(1, shown);
+                Assert.True(Gui.Get<bool>(typeof(FormMain), "close"));
+            }
+            finally
+            {
+                Gui.Close(main);
+            }
+        }
     }
 }
