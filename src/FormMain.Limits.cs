@@ -26,11 +26,11 @@ namespace ZALRELIO
                     // Index 0 on all five tab icons marks the limits as valid. Index 1 in the
                     // other branches marks an error, so every tab shows the same state whichever
                     // tab the user is on.
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     // Runs only after the limits pass the check, so whatever this updates sees
                     // ordered limits.
@@ -40,11 +40,11 @@ namespace ZALRELIO
                 {
                     H1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -57,11 +57,11 @@ namespace ZALRELIO
                 NonDigits(L1textBox);
                 H1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -76,11 +76,11 @@ namespace ZALRELIO
                     // Reached only when the new value leaves the order or is not a number. H is
                     // put back to this set's L so the set stays in order, but the prompt is still
                     // logged and shown.
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -90,11 +90,11 @@ namespace ZALRELIO
                     // itself is in order.
                     L1textBox.Text = Convert.ToDouble(LL1textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -104,11 +104,11 @@ namespace ZALRELIO
                 NonDigits(LL1textBox);
                 L1textBox.Text = Convert.ToDouble(LL1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -125,11 +125,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(LL1textBox.Text) <= Convert.ToDouble(H1textBox.Text) && Convert.ToDouble(LL1textBox.Text) <= Convert.ToDouble(HH1textBox.Text) && Convert.ToDouble(LL1textBox.Text) <= Convert.ToDouble(L1textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -139,11 +139,11 @@ namespace ZALRELIO
                     // still reports the error.
                     LL1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -153,11 +153,11 @@ namespace ZALRELIO
                 NonDigits(L1textBox);
                 LL1textBox.Text = Convert.ToDouble(L1textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -177,11 +177,11 @@ namespace ZALRELIO
                 // check.
                 if (Convert.ToDouble(HH2textBox.Text) >= Convert.ToDouble(H2textBox.Text) && Convert.ToDouble(HH2textBox.Text) >= Convert.ToDouble(L2textBox.Text) && Convert.ToDouble(HH2textBox.Text) >= Convert.ToDouble(LL2textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -189,11 +189,11 @@ namespace ZALRELIO
                 {
                     HH2textBox.Text = Convert.ToDouble(H2textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -203,11 +203,11 @@ namespace ZALRELIO
                 NonDigits(H2textBox);
                 HH2textBox.Text = Convert.ToDouble(H2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -224,11 +224,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(H2textBox.Text) >= Convert.ToDouble(L2textBox.Text) && Convert.ToDouble(H2textBox.Text) >= Convert.ToDouble(LL2textBox.Text) && Convert.ToDouble(H2textBox.Text) <= Convert.ToDouble(HH2textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -236,11 +236,11 @@ namespace ZALRELIO
                 {
                     H2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -250,11 +250,11 @@ namespace ZALRELIO
                 NonDigits(L2textBox);
                 H2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -271,11 +271,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(L2textBox.Text) <= Convert.ToDouble(H2textBox.Text) && Convert.ToDouble(L2textBox.Text) >= Convert.ToDouble(LL2textBox.Text) && Convert.ToDouble(L2textBox.Text) <= Convert.ToDouble(HH2textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -283,11 +283,11 @@ namespace ZALRELIO
                 {
                     L2textBox.Text = Convert.ToDouble(LL2textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -297,11 +297,11 @@ namespace ZALRELIO
                 NonDigits(LL2textBox);
                 L2textBox.Text = Convert.ToDouble(LL2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -315,11 +315,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(LL2textBox.Text) <= Convert.ToDouble(H2textBox.Text) && Convert.ToDouble(LL2textBox.Text) <= Convert.ToDouble(HH2textBox.Text) && Convert.ToDouble(LL2textBox.Text) <= Convert.ToDouble(L2textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -327,11 +327,11 @@ namespace ZALRELIO
                 {
                     LL2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -341,11 +341,11 @@ namespace ZALRELIO
                 NonDigits(L2textBox);
                 LL2textBox.Text = Convert.ToDouble(L2textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -359,11 +359,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(HH3textBox.Text) >= Convert.ToDouble(H3textBox.Text) && Convert.ToDouble(HH3textBox.Text) >= Convert.ToDouble(L3textBox.Text) && Convert.ToDouble(HH3textBox.Text) >= Convert.ToDouble(LL3textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -371,11 +371,11 @@ namespace ZALRELIO
                 {
                     HH3textBox.Text = Convert.ToDouble(H3textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -385,11 +385,11 @@ namespace ZALRELIO
                 NonDigits(H3textBox);
                 HH3textBox.Text = Convert.ToDouble(H3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -403,11 +403,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(H3textBox.Text) >= Convert.ToDouble(L3textBox.Text) && Convert.ToDouble(H3textBox.Text) >= Convert.ToDouble(LL3textBox.Text) && Convert.ToDouble(H3textBox.Text) <= Convert.ToDouble(HH3textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -415,11 +415,11 @@ namespace ZALRELIO
                 {
                     H3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -429,11 +429,11 @@ namespace ZALRELIO
                 NonDigits(L3textBox);
                 H3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -447,11 +447,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(L3textBox.Text) <= Convert.ToDouble(H3textBox.Text) && Convert.ToDouble(L3textBox.Text) >= Convert.ToDouble(LL3textBox.Text) && Convert.ToDouble(L3textBox.Text) <= Convert.ToDouble(HH3textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -459,11 +459,11 @@ namespace ZALRELIO
                 {
                     L3textBox.Text = Convert.ToDouble(LL3textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -473,11 +473,11 @@ namespace ZALRELIO
                 NonDigits(LL3textBox);
                 L3textBox.Text = Convert.ToDouble(LL3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -491,11 +491,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(LL3textBox.Text) <= Convert.ToDouble(H3textBox.Text) && Convert.ToDouble(LL3textBox.Text) <= Convert.ToDouble(HH3textBox.Text) && Convert.ToDouble(LL3textBox.Text) <= Convert.ToDouble(L3textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -503,11 +503,11 @@ namespace ZALRELIO
                 {
                     LL3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -517,11 +517,11 @@ namespace ZALRELIO
                 NonDigits(L3textBox);
                 LL3textBox.Text = Convert.ToDouble(L3textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -535,11 +535,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(HH4textBox.Text) >= Convert.ToDouble(H4textBox.Text) && Convert.ToDouble(HH4textBox.Text) >= Convert.ToDouble(L4textBox.Text) && Convert.ToDouble(HH4textBox.Text) >= Convert.ToDouble(LL4textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -547,11 +547,11 @@ namespace ZALRELIO
                 {
                     HH4textBox.Text = Convert.ToDouble(H4textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -561,11 +561,11 @@ namespace ZALRELIO
                 NonDigits(H4textBox);
                 HH4textBox.Text = Convert.ToDouble(H4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -579,11 +579,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(H4textBox.Text) >= Convert.ToDouble(L4textBox.Text) && Convert.ToDouble(H4textBox.Text) >= Convert.ToDouble(LL4textBox.Text) && Convert.ToDouble(H4textBox.Text) <= Convert.ToDouble(HH4textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -591,11 +591,11 @@ namespace ZALRELIO
                 {
                     H4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -605,11 +605,11 @@ namespace ZALRELIO
                 NonDigits(L4textBox);
                 H4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -623,11 +623,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(L4textBox.Text) <= Convert.ToDouble(H4textBox.Text) && Convert.ToDouble(L4textBox.Text) >= Convert.ToDouble(LL4textBox.Text) && Convert.ToDouble(L4textBox.Text) <= Convert.ToDouble(HH4textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -635,11 +635,11 @@ namespace ZALRELIO
                 {
                     L4textBox.Text = Convert.ToDouble(LL4textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -649,11 +649,11 @@ namespace ZALRELIO
                 NonDigits(LL4textBox);
                 L4textBox.Text = Convert.ToDouble(LL4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }
@@ -667,11 +667,11 @@ namespace ZALRELIO
             {
                 if (Convert.ToDouble(LL4textBox.Text) <= Convert.ToDouble(H4textBox.Text) && Convert.ToDouble(LL4textBox.Text) <= Convert.ToDouble(HH4textBox.Text) && Convert.ToDouble(LL4textBox.Text) <= Convert.ToDouble(L4textBox.Text))
                 {
-                    gunTab.ImageIndex = 0;
-                    userTab.ImageIndex = 0;
-                    otherTab.ImageIndex = 0;
-                    bagTab.ImageIndex = 0;
-                    viewTab.ImageIndex = 0;
+                    tabPageCommunication.ImageIndex = 0;
+                    tabPageInputs.ImageIndex = 0;
+                    tabPageAlarms.ImageIndex = 0;
+                    tabPageRelays.ImageIndex = 0;
+                    tabPageCalibration.ImageIndex = 0;
 
                     AlarmH1LModelSelected();
                 }
@@ -679,11 +679,11 @@ namespace ZALRELIO
                 {
                     LL4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                     CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                    gunTab.ImageIndex = 1;
-                    userTab.ImageIndex = 1;
-                    otherTab.ImageIndex = 1;
-                    bagTab.ImageIndex = 1;
-                    viewTab.ImageIndex = 1;
+                    tabPageCommunication.ImageIndex = 1;
+                    tabPageInputs.ImageIndex = 1;
+                    tabPageAlarms.ImageIndex = 1;
+                    tabPageRelays.ImageIndex = 1;
+                    tabPageCalibration.ImageIndex = 1;
                     MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
                 }
             }
@@ -693,11 +693,11 @@ namespace ZALRELIO
                 NonDigits(L4textBox);
                 LL4textBox.Text = Convert.ToDouble(L4textBox.Text).ToString();
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" limits=\"Limits need to assigned as follows:\nHH > H > L > LL\" success=\"" + tabName + ", Limit Error" + "\">");
-                gunTab.ImageIndex = 1;
-                userTab.ImageIndex = 1;
-                otherTab.ImageIndex = 1;
-                bagTab.ImageIndex = 1;
-                viewTab.ImageIndex = 1;
+                tabPageCommunication.ImageIndex = 1;
+                tabPageInputs.ImageIndex = 1;
+                tabPageAlarms.ImageIndex = 1;
+                tabPageRelays.ImageIndex = 1;
+                tabPageCalibration.ImageIndex = 1;
                 MessageBox.Show("Limits need to assigned as follows:\nHH > H > L > LL", "Limit Error");
             }
         }

@@ -926,9 +926,10 @@ namespace ZALRELIO
                 this.UserPolygroupBox.Enabled = true;
                 if (!this.tabControlMeterSettings.TabPages.Contains(this.tabPageTableAndPoly))
                 {
-                    // The table and poly tab is put just before tabPage4. Insert places it there
-                    // directly; Mono's TabPages[i] setter drops pages when the later ones are moved.
-                    this.tabControlMeterSettings.TabPages.Insert(this.tabControlMeterSettings.TabPages.IndexOf(this.tabPage4), this.tabPageTableAndPoly);
+                    // The table and poly tab is put just before tabPageAnalogOutputs. Insert places it
+                    // there directly; Mono's TabPages[i] setter drops pages when the later ones are
+                    // moved.
+                    this.tabControlMeterSettings.TabPages.Insert(this.tabControlMeterSettings.TabPages.IndexOf(this.tabPageAnalogOutputs), this.tabPageTableAndPoly);
                 }
             }
 

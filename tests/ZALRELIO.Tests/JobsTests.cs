@@ -145,18 +145,18 @@ namespace ZALRELIO.Tests
             FormMain main = Gui.Start("00020003000");
             try
             {
-                TabPage gunTab = Gui.Get<TabPage>(main, "gunTab");
+                TabPage tabPageCommunication = Gui.Get<TabPage>(main, "tabPageCommunication");
                 Field<TextBox>(main, "H1textBox").Text = "120";
                 Assert.Equal(new[] { "Limits need to assigned as follows:\nHH > H > L > LL" }, Gui.Answer(() => Gui.Handle(main, "H1textBox_LostFocus")));
                 Assert.Equal("20", Field<TextBox>(main, "H1textBox").Text);
-                Assert.Equal(1, gunTab.ImageIndex);
+                Assert.Equal(1, tabPageCommunication.ImageIndex);
                 Assert.Contains("Limit Error", File.ReadAllText(prompts));
 
                 Field<TextBox>(main, "LL2textBox").Text = "x";
                 Gui.Set(typeof(FormMain), "saved", true);
                 Assert.Empty(Gui.Answer(() => Gui.Handle(main, "LL2textBox_LostFocus")));
                 Assert.Equal("0", Field<TextBox>(main, "LL2textBox").Text);
-                Assert.Equal(0, gunTab.ImageIndex);
+                Assert.Equal(0, tabPageCommunication.ImageIndex);
                 Assert.False(Gui.Get<bool>(typeof(FormMain), "saved"));
 
                 // A limit left empty, as a settings file can leave it, counts as 0 when HH is checked against it.
@@ -197,7 +197,7 @@ namespace ZALRELIO.Tests
                 Field<ComboBox>(main, "CH3LcomboBox").Text = "USER TABLE";
                 Field<ComboBox>(main, "CH2LcomboBox").Text = "USER POLY";
                 tabs.SelectedTab = tablePoly;
-                Assert.Equal(tabs.TabPages.IndexOf(Gui.Get<TabPage>(main, "tabPage4")) - 1, tabs.TabPages.IndexOf(tablePoly));
+                Assert.Equal(tabs.TabPages.IndexOf(Gui.Get<TabPage>(main, "tabPageAnalogOutputs")) - 1, tabs.TabPages.IndexOf(tablePoly));
                 Assert.Equal(others, tabs.TabPages.Cast<TabPage>().Select(page => page.Name).Where(name => name != "tabPageTableAndPoly"));
                 Assert.False(Field<CheckBox>(main, "checkBoxChannel1").Visible);
                 Assert.True(Field<CheckBox>(main, "checkBoxChannel2").Checked);
