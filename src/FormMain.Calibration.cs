@@ -315,73 +315,73 @@ namespace ZALRELIO
 		/// </summary>
 		private void calculateButton1_Click(object sender, System.EventArgs e)
 		{
-			FormUserCal f2 = new FormUserCal();
-			f2.textBoxOutLow.Text	=	UserBot1;
-			f2.textBoxOutHi.Text	=	UserTop1;
+			FormUserCal formUserCal = new FormUserCal();
+			formUserCal.textBoxOutLow.Text	=	UserBot1;
+			formUserCal.textBoxOutHi.Text	=	UserTop1;
 
-			f2.ShowDialog();
+			formUserCal.ShowDialog();
 
 			if ( FormUserCal.isDone )
 			{
-				scale1Box.Text = f2.textBoxScale.Text;
-				offset1Box.Text = f2.textBoxOffset.Text;
+				scale1Box.Text = formUserCal.textBoxScale.Text;
+				offset1Box.Text = formUserCal.textBoxOffset.Text;
 
-				UserBot1 = f2.textBoxOutLow.Text;
-				UserTop1 = f2.textBoxOutHi.Text;
+				UserBot1 = formUserCal.textBoxOutLow.Text;
+				UserTop1 = formUserCal.textBoxOutHi.Text;
 			}
 		}
 
 		private void calculateButton2_Click(object sender, System.EventArgs e)
 		{
-			FormUserCal f2 = new FormUserCal();
-			f2.textBoxOutLow.Text	=	UserBot2;
-			f2.textBoxOutHi.Text	=	UserTop2;
+			FormUserCal formUserCal = new FormUserCal();
+			formUserCal.textBoxOutLow.Text	=	UserBot2;
+			formUserCal.textBoxOutHi.Text	=	UserTop2;
 
-			f2.ShowDialog();
+			formUserCal.ShowDialog();
 
 			if ( FormUserCal.isDone )
 			{
-				scale2Box.Text = f2.textBoxScale.Text;
-				offset2Box.Text = f2.textBoxOffset.Text;
+				scale2Box.Text = formUserCal.textBoxScale.Text;
+				offset2Box.Text = formUserCal.textBoxOffset.Text;
 
-				UserBot2 = f2.textBoxOutLow.Text;
-				UserTop2 = f2.textBoxOutHi.Text;
+				UserBot2 = formUserCal.textBoxOutLow.Text;
+				UserTop2 = formUserCal.textBoxOutHi.Text;
 			}
 		}
 
 		private void calculateButton3_Click(object sender, System.EventArgs e)
 		{
-			FormUserCal f2 = new FormUserCal();
-			f2.textBoxOutLow.Text	=	UserBot3;
-			f2.textBoxOutHi.Text	=	UserTop3;
+			FormUserCal formUserCal = new FormUserCal();
+			formUserCal.textBoxOutLow.Text	=	UserBot3;
+			formUserCal.textBoxOutHi.Text	=	UserTop3;
 
-			f2.ShowDialog();
+			formUserCal.ShowDialog();
 
 			if ( FormUserCal.isDone )
 			{
-				scale3Box.Text = f2.textBoxScale.Text;
-				offset3Box.Text = f2.textBoxOffset.Text;
+				scale3Box.Text = formUserCal.textBoxScale.Text;
+				offset3Box.Text = formUserCal.textBoxOffset.Text;
 
-				UserBot3 = f2.textBoxOutLow.Text;
-				UserTop3 = f2.textBoxOutHi.Text;
+				UserBot3 = formUserCal.textBoxOutLow.Text;
+				UserTop3 = formUserCal.textBoxOutHi.Text;
 			}
 		}
 
 		private void calculateButton4_Click(object sender, System.EventArgs e)
 		{
-			FormUserCal f2 = new FormUserCal();
-			f2.textBoxOutLow.Text	=	UserBot4;
-			f2.textBoxOutHi.Text	=	UserTop4;
+			FormUserCal formUserCal = new FormUserCal();
+			formUserCal.textBoxOutLow.Text	=	UserBot4;
+			formUserCal.textBoxOutHi.Text	=	UserTop4;
 
-			f2.ShowDialog();
+			formUserCal.ShowDialog();
 
 			if ( FormUserCal.isDone )
 			{
-				scale4Box.Text = f2.textBoxScale.Text;
-				offset4Box.Text = f2.textBoxOffset.Text;
+				scale4Box.Text = formUserCal.textBoxScale.Text;
+				offset4Box.Text = formUserCal.textBoxOffset.Text;
 
-				UserBot4 = f2.textBoxOutLow.Text;
-				UserTop4 = f2.textBoxOutHi.Text;
+				UserBot4 = formUserCal.textBoxOutLow.Text;
+				UserTop4 = formUserCal.textBoxOutHi.Text;
 			}
 		}
 
@@ -393,8 +393,7 @@ namespace ZALRELIO
 		/// </summary>
 		private void calibrateButton1_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			//disable all other buttons
 			calibrateButton1.Enabled = false;
@@ -407,22 +406,22 @@ namespace ZALRELIO
 				// Convert.ToInt16 throws when the character delay text is empty or not numeric.
 				// That case is reported to the user as a serial error. Every channel passes
 				// AddressBox1.
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot1;
-				f2.textBoxDesHigh.Text	= CalTop1;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot1;
+				formInitCal.textBoxDesHigh.Text	= CalTop1;
 
-				f2.textBoxGaco.Text = GACO1Box.Text;
-				f2.textBoxOfco.Text	= OFCO1Box.Text;
+				formInitCal.textBoxGaco.Text = GACO1Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO1Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
-					GACO1Box.Text	= f2.textBoxGaco.Text;
-					OFCO1Box.Text	= f2.textBoxOfco.Text;
+					GACO1Box.Text	= formInitCal.textBoxGaco.Text;
+					OFCO1Box.Text	= formInitCal.textBoxOfco.Text;
 
-					CalBot1	= f2.textBoxDesLow.Text;
-					CalTop1	= f2.textBoxDesHigh.Text;
+					CalBot1	= formInitCal.textBoxDesLow.Text;
+					CalTop1	= formInitCal.textBoxDesHigh.Text;
 				}
 
 				// The progress bar is reset here because the dialog may have advanced it.
@@ -433,24 +432,22 @@ namespace ZALRELIO
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				//enable them again
 				calibrateButton1.Enabled = true;
 				calibrateButton2.Enabled = true;
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 				progressBar1.Value = 0;
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void calibrateButton2_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			//disable all other buttons
 			calibrateButton1.Enabled = false;
@@ -460,22 +457,22 @@ namespace ZALRELIO
 
 			try
 			{
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot2;
-				f2.textBoxDesHigh.Text	= CalTop2;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot2;
+				formInitCal.textBoxDesHigh.Text	= CalTop2;
 
-				f2.textBoxGaco.Text = GACO2Box.Text;
-				f2.textBoxOfco.Text	= OFCO2Box.Text;
+				formInitCal.textBoxGaco.Text = GACO2Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO2Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
-					GACO2Box.Text	= f2.textBoxGaco.Text;
-					OFCO2Box.Text	= f2.textBoxOfco.Text;
+					GACO2Box.Text	= formInitCal.textBoxGaco.Text;
+					OFCO2Box.Text	= formInitCal.textBoxOfco.Text;
 
-					CalBot2	= f2.textBoxDesLow.Text;
-					CalTop2	= f2.textBoxDesHigh.Text;
+					CalBot2	= formInitCal.textBoxDesLow.Text;
+					CalTop2	= formInitCal.textBoxDesHigh.Text;
 				}
 
 				progressBar1.Value = 0;
@@ -485,24 +482,22 @@ namespace ZALRELIO
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				//enable them again
 				calibrateButton1.Enabled = true;
 				calibrateButton2.Enabled = true;
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 				progressBar1.Value = 0;
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void calibrateButton3_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			//disable all other buttons
 			calibrateButton1.Enabled = false;
@@ -512,22 +507,22 @@ namespace ZALRELIO
 
 			try
 			{
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot3;
-				f2.textBoxDesHigh.Text	= CalTop3;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot3;
+				formInitCal.textBoxDesHigh.Text	= CalTop3;
 
-				f2.textBoxGaco.Text = GACO3Box.Text;
-				f2.textBoxOfco.Text	= OFCO3Box.Text;
+				formInitCal.textBoxGaco.Text = GACO3Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO3Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
-					GACO3Box.Text	= f2.textBoxGaco.Text;
-					OFCO3Box.Text	= f2.textBoxOfco.Text;
+					GACO3Box.Text	= formInitCal.textBoxGaco.Text;
+					OFCO3Box.Text	= formInitCal.textBoxOfco.Text;
 
-					CalBot3	= f2.textBoxDesLow.Text;
-					CalTop3	= f2.textBoxDesHigh.Text;
+					CalBot3	= formInitCal.textBoxDesLow.Text;
+					CalTop3	= formInitCal.textBoxDesHigh.Text;
 				}
 
 				progressBar1.Value = 0;
@@ -537,24 +532,22 @@ namespace ZALRELIO
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				//enable them again
 				calibrateButton1.Enabled = true;
 				calibrateButton2.Enabled = true;
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 				progressBar1.Value = 0;
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void calibrateButton4_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			//disable all other buttons
 			calibrateButton1.Enabled = false;
@@ -564,22 +557,22 @@ namespace ZALRELIO
 
 			try
 			{
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot4;
-				f2.textBoxDesHigh.Text	= CalTop4;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot4;
+				formInitCal.textBoxDesHigh.Text	= CalTop4;
 
-				f2.textBoxGaco.Text = GACO4Box.Text;
-				f2.textBoxOfco.Text	= OFCO4Box.Text;
+				formInitCal.textBoxGaco.Text = GACO4Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO4Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
-					GACO4Box.Text	= f2.textBoxGaco.Text;
-					OFCO4Box.Text	= f2.textBoxOfco.Text;
+					GACO4Box.Text	= formInitCal.textBoxGaco.Text;
+					OFCO4Box.Text	= formInitCal.textBoxOfco.Text;
 
-					CalBot4	= f2.textBoxDesLow.Text;
-					CalTop4	= f2.textBoxDesHigh.Text;
+					CalBot4	= formInitCal.textBoxDesLow.Text;
+					CalTop4	= formInitCal.textBoxDesHigh.Text;
 				}
 
 				progressBar1.Value = 0;
@@ -589,25 +582,24 @@ namespace ZALRELIO
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				//enable them again
 				calibrateButton1.Enabled = true;
 				calibrateButton2.Enabled = true;
 				calibrateButton3.Enabled = true;
 				calibrateButton4.Enabled = true;
 				progressBar1.Value = 0;
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void aboutToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			FormAbout f2 = new FormAbout();
-			f2.labelVersion.Text = Version;
-			f2.ShowDialog();
+			FormAbout formAbout = new FormAbout();
+			formAbout.labelVersion.Text = Version;
+			formAbout.ShowDialog();
 		}
 
 		/// <summary>
@@ -616,8 +608,7 @@ namespace ZALRELIO
 		/// </summary>
 		private void channel1ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			try
 			{
@@ -634,14 +625,14 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot1;
-				f2.textBoxDesHigh.Text	= CalTop1;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot1;
+				formInitCal.textBoxDesHigh.Text	= CalTop1;
 
-				f2.textBoxGaco.Text		= GACO1Box.Text;
-				f2.textBoxOfco.Text		= OFCO1Box.Text;
+				formInitCal.textBoxGaco.Text		= GACO1Box.Text;
+				formInitCal.textBoxOfco.Text		= OFCO1Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if ( FormInitCal.isDone )
 				{
@@ -655,11 +646,11 @@ namespace ZALRELIO
 					// Gain, then offset, then WRITE: the WRITE comes last so that it applies the
 					// values sent just before it. The half-second sleep gives the device time
 					// before the port is closed.
-					spUpload("GACO1" + f2.textBoxGaco.Text);
-					spUpload("OFCO1" + f2.textBoxOfco.Text);
+					spUpload("GACO1" + formInitCal.textBoxGaco.Text);
+					spUpload("OFCO1" + formInitCal.textBoxOfco.Text);
 					spUpload("WRITE");
-					CalBot1		= f2.textBoxDesLow.Text;
-					CalTop1		= f2.textBoxDesHigh.Text;
+					CalBot1		= formInitCal.textBoxDesLow.Text;
+					CalTop1		= formInitCal.textBoxDesHigh.Text;
 					Thread.Sleep(500);
 				}
 
@@ -667,20 +658,18 @@ namespace ZALRELIO
 				serialPort1.Close();
 				progressBar1.Value = 0;
            }
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{	
-				e2 = e2_prime;
 				progressBar1.Value = 0;
 				serialPort1.Close();
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void channel2ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			try
 			{
@@ -694,14 +683,14 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot2;
-				f2.textBoxDesHigh.Text	= CalTop2;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot2;
+				formInitCal.textBoxDesHigh.Text	= CalTop2;
 
-				f2.textBoxGaco.Text		= GACO2Box.Text;
-				f2.textBoxOfco.Text		= OFCO2Box.Text;
+				formInitCal.textBoxGaco.Text		= GACO2Box.Text;
+				formInitCal.textBoxOfco.Text		= OFCO2Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if ( FormInitCal.isDone )
 				{
@@ -711,31 +700,29 @@ namespace ZALRELIO
 						spUpload(currentPasswordTextBox.Text);
 						labelProgressBar.Text = "";
 					}
-					spUpload("GACO2" + f2.textBoxGaco.Text);
-					spUpload("OFCO2" + f2.textBoxOfco.Text);
+					spUpload("GACO2" + formInitCal.textBoxGaco.Text);
+					spUpload("OFCO2" + formInitCal.textBoxOfco.Text);
 					spUpload("WRITE");
-					CalBot2		= f2.textBoxDesLow.Text;
-					CalTop2		= f2.textBoxDesHigh.Text;
+					CalBot2		= formInitCal.textBoxDesLow.Text;
+					CalTop2		= formInitCal.textBoxDesHigh.Text;
 					Thread.Sleep(500);
 				}
 
 				serialPort1.Close();
 				progressBar1.Value = 0;
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				progressBar1.Value = 0;
 				serialPort1.Close();
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void channel3ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			try
 			{
@@ -749,14 +736,14 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot3;
-				f2.textBoxDesHigh.Text	= CalTop3;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot3;
+				formInitCal.textBoxDesHigh.Text	= CalTop3;
 
-				f2.textBoxGaco.Text = GACO3Box.Text;
-				f2.textBoxOfco.Text	= OFCO3Box.Text;
+				formInitCal.textBoxGaco.Text = GACO3Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO3Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
@@ -766,11 +753,11 @@ namespace ZALRELIO
 						spUpload(currentPasswordTextBox.Text);
 						labelProgressBar.Text = "";
 					}
-					spUpload("GACO3" + f2.textBoxGaco.Text);
-					spUpload("OFCO3" + f2.textBoxOfco.Text);
+					spUpload("GACO3" + formInitCal.textBoxGaco.Text);
+					spUpload("OFCO3" + formInitCal.textBoxOfco.Text);
 					spUpload("WRITE");
-					CalBot3		= f2.textBoxDesLow.Text;
-					CalTop3		= f2.textBoxDesHigh.Text;
+					CalBot3		= formInitCal.textBoxDesLow.Text;
+					CalTop3		= formInitCal.textBoxDesHigh.Text;
 					Thread.Sleep(500);
 				}
 
@@ -778,20 +765,18 @@ namespace ZALRELIO
 				progressBar1.Value = 0;
 
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				progressBar1.Value = 0;
 				serialPort1.Close();
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}
 
 		private void channel4ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			FormInitCal f2 = null;
-			Exception e2 = null;
+			FormInitCal formInitCal = null;
 
 			try
 			{
@@ -805,14 +790,14 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				f2 = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
-				f2.textBoxDesLow.Text	= CalBot4;
-				f2.textBoxDesHigh.Text	= CalTop4;
+				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal.textBoxDesLow.Text	= CalBot4;
+				formInitCal.textBoxDesHigh.Text	= CalTop4;
 
-				f2.textBoxGaco.Text = GACO4Box.Text;
-				f2.textBoxOfco.Text	= OFCO4Box.Text;
+				formInitCal.textBoxGaco.Text = GACO4Box.Text;
+				formInitCal.textBoxOfco.Text	= OFCO4Box.Text;
 
-				f2.ShowDialog();
+				formInitCal.ShowDialog();
 
 				if (FormInitCal.isDone )
 				{
@@ -822,11 +807,11 @@ namespace ZALRELIO
 						spUpload(currentPasswordTextBox.Text);
 						labelProgressBar.Text = "";
 					}
-					spUpload("GACO4" + f2.textBoxGaco.Text);
-					spUpload("OFCO4" + f2.textBoxOfco.Text);
+					spUpload("GACO4" + formInitCal.textBoxGaco.Text);
+					spUpload("OFCO4" + formInitCal.textBoxOfco.Text);
 					spUpload("WRITE");
-					CalBot4		= f2.textBoxDesLow.Text;
-					CalTop4		= f2.textBoxDesHigh.Text;
+					CalBot4		= formInitCal.textBoxDesLow.Text;
+					CalTop4		= formInitCal.textBoxDesHigh.Text;
 					Thread.Sleep(500);
 				}
 
@@ -834,12 +819,11 @@ namespace ZALRELIO
 				progressBar1.Value = 0;
 
 			}
-			catch ( Exception e2_prime )
+			catch ( Exception ex )
 			{
-				e2 = e2_prime;
 				progressBar1.Value = 0;
 				serialPort1.Close();
-				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + e2.ToString()); }
+				if( debug )	{	MessageBox.Show("Serial Port Communications Error:\n" + ex.ToString()); }
 				else		{	MessageBox.Show("Serial Port Communications Error:\n" + "No response from unit."); }
 			}
 		}

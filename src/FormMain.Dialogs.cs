@@ -67,7 +67,6 @@ namespace ZALRELIO
             // factory 4.00/20.00 mA points, starting from the current gain and offset
             // coefficients.
             FormInitCal dac = null;
-            Exception ex = null;
             // All four calibration buttons are disabled, so only one channel's calibration dialog
             // can be started at a time. They are re-enabled on both the success path and the error
             // path.
@@ -99,9 +98,8 @@ namespace ZALRELIO
                 this.buttonDacCal3.Enabled = true;
                 this.buttonDacCal4.Enabled = true;
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                ex = exception;
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;
@@ -126,7 +124,6 @@ namespace ZALRELIO
         private void buttonDacCal3_Click(object sender, EventArgs e)
         {
             FormInitCal dac = null;
-            Exception ex = null;
             this.buttonDacCal1.Enabled = false;
             this.buttonDacCal2.Enabled = false;
             this.buttonDacCal3.Enabled = false;
@@ -153,9 +150,8 @@ namespace ZALRELIO
                 this.buttonDacCal3.Enabled = true;
                 this.buttonDacCal4.Enabled = true;
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                ex = exception;
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;
@@ -178,7 +174,6 @@ namespace ZALRELIO
         private void buttonDacCal4_Click(object sender, EventArgs e)
         {
             FormInitCal dac = null;
-            Exception ex = null;
             this.buttonDacCal1.Enabled = false;
             this.buttonDacCal2.Enabled = false;
             this.buttonDacCal3.Enabled = false;
@@ -205,9 +200,8 @@ namespace ZALRELIO
                 this.buttonDacCal3.Enabled = true;
                 this.buttonDacCal4.Enabled = true;
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                ex = exception;
                 progressBar1.Value = 0;
                 this.buttonDacCal1.Enabled = true;
                 this.buttonDacCal2.Enabled = true;

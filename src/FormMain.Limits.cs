@@ -1213,18 +1213,18 @@ namespace ZALRELIO
         private void buttonDacScale1_Click(object sender, EventArgs e)
         {
             CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" user=\"Input Scale\" success=\"" + tabName + "\">");
-            FormUserCal tempFormUserCal = new FormUserCal();
-            tempFormUserCal.textBoxOutLow.Text = DacBot1;
-            tempFormUserCal.textBoxOutHi.Text = DacTop1;
-            tempFormUserCal.ShowDialog();
+            FormUserCal formUserCal = new FormUserCal();
+            formUserCal.textBoxOutLow.Text = DacBot1;
+            formUserCal.textBoxOutHi.Text = DacTop1;
+            formUserCal.ShowDialog();
             // isDone is read from the FormUserCal type, not from this dialog instance, so it holds
             // whatever the last dialog of that type set.
             if (FormUserCal.isDone)
             {
-                textBoxDSCALE1.Text = tempFormUserCal.textBoxScale.Text;
-                textBoxDOFFSET1.Text = tempFormUserCal.textBoxOffset.Text;
-                DacBot1 = tempFormUserCal.textBoxOutLow.Text;
-                DacTop1 = tempFormUserCal.textBoxOutHi.Text;
+                textBoxDSCALE1.Text = formUserCal.textBoxScale.Text;
+                textBoxDOFFSET1.Text = formUserCal.textBoxOffset.Text;
+                DacBot1 = formUserCal.textBoxOutLow.Text;
+                DacTop1 = formUserCal.textBoxOutHi.Text;
             }
         }
 
@@ -1234,16 +1234,16 @@ namespace ZALRELIO
         private void buttonDacScale2_Click(object sender, EventArgs e)
         {
             CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" user=\"Input Scale\" success=\"" + tabName + "\">");
-            FormUserCal tempFormUserCal = new FormUserCal();
-            tempFormUserCal.textBoxOutLow.Text = DacBot2;
-            tempFormUserCal.textBoxOutHi.Text = DacTop2;
-            tempFormUserCal.ShowDialog();
+            FormUserCal formUserCal = new FormUserCal();
+            formUserCal.textBoxOutLow.Text = DacBot2;
+            formUserCal.textBoxOutHi.Text = DacTop2;
+            formUserCal.ShowDialog();
             if (FormUserCal.isDone)
             {
-                textBoxDSCALE2.Text = tempFormUserCal.textBoxScale.Text;
-                textBoxDOFFSET2.Text = tempFormUserCal.textBoxOffset.Text;
-                DacBot2 = tempFormUserCal.textBoxOutLow.Text;
-                DacTop2 = tempFormUserCal.textBoxOutHi.Text;
+                textBoxDSCALE2.Text = formUserCal.textBoxScale.Text;
+                textBoxDOFFSET2.Text = formUserCal.textBoxOffset.Text;
+                DacBot2 = formUserCal.textBoxOutLow.Text;
+                DacTop2 = formUserCal.textBoxOutHi.Text;
             }
         }
 
@@ -1255,8 +1255,7 @@ namespace ZALRELIO
         private void buttonDacCal1_Click(object sender, EventArgs e)
         {
             labelProgressBar.Text = "";
-            FormInitCal Tempcal = null;
-            Exception error = null;
+            FormInitCal dac = null;
 
             buttonDacCal1.Enabled = false;
             buttonDacCal2.Enabled = false;
@@ -1266,19 +1265,19 @@ namespace ZALRELIO
             {
                 // "1" selects output 1. The character delay must parse as a 16-bit integer, or the
                 // catch branch runs before the dialog opens.
-                Tempcal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug,true, currentPasswordTextBox.Text);
-                Tempcal.textBoxDesLow.Text = "4.00";
-                Tempcal.textBoxDesHigh.Text = "20.00";
-                Tempcal.textBoxGaco.Text = DacTextBox.Text;
-                Tempcal.textBoxOfco.Text = textBoxDacOfco1.Text;
-                Tempcal.ShowDialog();
-                // As with FormUserCal, isDone is read from the type and not from Tempcal.
+                dac = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug,true, currentPasswordTextBox.Text);
+                dac.textBoxDesLow.Text = "4.00";
+                dac.textBoxDesHigh.Text = "20.00";
+                dac.textBoxGaco.Text = DacTextBox.Text;
+                dac.textBoxOfco.Text = textBoxDacOfco1.Text;
+                dac.ShowDialog();
+                // As with FormUserCal, isDone is read from the type and not from dac.
                 if (FormInitCal.isDone)
                 {
-                    DacTextBox.Text = Tempcal.textBoxGaco.Text;
-                    textBoxDacOfco1.Text = Tempcal.textBoxOfco.Text;
+                    DacTextBox.Text = dac.textBoxGaco.Text;
+                    textBoxDacOfco1.Text = dac.textBoxOfco.Text;
                 }
-                Tempcal.Dispose();
+                dac.Dispose();
                 progressBar1.Value = 0;
 
                 // The buttons are re-enabled on both the success and error paths. All four are
@@ -1288,10 +1287,8 @@ namespace ZALRELIO
                 buttonDacCal3.Enabled = true;
                 buttonDacCal4.Enabled = true;
             }
-            catch (Exception error2)
+            catch (Exception error)
             {
-                error = error2;
-
                 progressBar1.Value = 0;
 
                 buttonDacCal1.Enabled = true;
