@@ -406,7 +406,7 @@ namespace ZALRELIO
 				// Convert.ToInt16 throws when the character delay text is empty or not numeric.
 				// That case is reported to the user as a serial error. Every channel passes
 				// AddressBox1.
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot1;
 				formInitCal.textBoxDesHigh.Text	= CalTop1;
 
@@ -457,7 +457,7 @@ namespace ZALRELIO
 
 			try
 			{
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot2;
 				formInitCal.textBoxDesHigh.Text	= CalTop2;
 
@@ -507,7 +507,7 @@ namespace ZALRELIO
 
 			try
 			{
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot3;
 				formInitCal.textBoxDesHigh.Text	= CalTop3;
 
@@ -557,7 +557,7 @@ namespace ZALRELIO
 
 			try
 			{
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot4;
 				formInitCal.textBoxDesHigh.Text	= CalTop4;
 
@@ -625,7 +625,7 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "1", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot1;
 				formInitCal.textBoxDesHigh.Text	= CalTop1;
 
@@ -683,7 +683,7 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "2", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot2;
 				formInitCal.textBoxDesHigh.Text	= CalTop2;
 
@@ -736,7 +736,7 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "3", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot3;
 				formInitCal.textBoxDesHigh.Text	= CalTop3;
 
@@ -790,7 +790,7 @@ namespace ZALRELIO
 				serialPort1.Open();
 				serialPort1.Close();
 
-				formInitCal = new FormInitCal(Convert.ToInt16(((System.Windows.Forms.ToolStripControlHost)toolStripComboBoxCharacterDelay).Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);//CharDelay added
+				formInitCal = new FormInitCal(Convert.ToInt16(toolStripComboBoxCharacterDelay.Text), baudBox1.Text, portBox.Text, "4", AddressBox1.Text, debug, false, currentPasswordTextBox.Text);
 				formInitCal.textBoxDesLow.Text	= CalBot4;
 				formInitCal.textBoxDesHigh.Text	= CalTop4;
 

@@ -345,7 +345,7 @@ namespace ZALRELIO
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
                     // The meter reports STIMER in tenths. For example, 25 is shown as 2.5.
-                    floatTemp = (Single)floatTemp / 10;
+                    floatTemp = floatTemp / 10;
                     numericUpDownStimer.Text = floatTemp.ToString();
                 }
                 else
@@ -391,7 +391,7 @@ namespace ZALRELIO
                     }
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
-                    floatTemp = (Single)floatTemp / 10;
+                    floatTemp = floatTemp / 10;
                     numericUpDownStimer.Text = floatTemp.ToString();
                 }
                 serialPort1.ReadExisting();

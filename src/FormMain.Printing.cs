@@ -312,27 +312,27 @@ namespace ZALRELIO
                 // and 600/650 > 400/900, so it becomes 650 x 433.
                 if (bitmap.Width <= aspectedWidth && bitmap.Height <= aspectedHeight)
                 {
-                    if (((double)bitmap.Width / (double)aspectedWidth) > ((double)bitmap.Height / (double)aspectedHeight))
+                    if (((double)bitmap.Width / aspectedWidth) > ((double)bitmap.Height / aspectedHeight))
                     {
-                        aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedWidth / (double)bitmap.Width));
-                        aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedWidth / (double)bitmap.Width));
+                        aspectedHeight = (int)(bitmap.Height * ((double)aspectedWidth / bitmap.Width));
+                        aspectedWidth = (int)(bitmap.Width * ((double)aspectedWidth / bitmap.Width));
                     }
                     else
                     {
-                        aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedHeight / (double)bitmap.Height));
-                        aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedHeight / (double)bitmap.Height));
+                        aspectedWidth = (int)(bitmap.Width * ((double)aspectedHeight / bitmap.Height));
+                        aspectedHeight = (int)(bitmap.Height * ((double)aspectedHeight / bitmap.Height));
                     }
                 }
-                else if (((double)aspectedWidth / (double)bitmap.Width) > ((double)aspectedHeight / (double)bitmap.Height))
+                else if (((double)aspectedWidth / bitmap.Width) > ((double)aspectedHeight / bitmap.Height))
                 {
-                    aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedHeight / (double)bitmap.Height));
-                    aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedHeight / (double)bitmap.Height));
+                    aspectedWidth = (int)(bitmap.Width * ((double)aspectedHeight / bitmap.Height));
+                    aspectedHeight = (int)(bitmap.Height * ((double)aspectedHeight / bitmap.Height));
                     
                 }
                 else
                 {
-                    aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedWidth / (double)bitmap.Width));
-                    aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedWidth / (double)bitmap.Width));
+                    aspectedHeight = (int)(bitmap.Height * ((double)aspectedWidth / bitmap.Width));
+                    aspectedWidth = (int)(bitmap.Width * ((double)aspectedWidth / bitmap.Width));
                 }
 
                 // The image is placed at the top-left margin. The paper's own unprintable margins
@@ -420,27 +420,27 @@ namespace ZALRELIO
                         // filled so far.
                         if (bitmap.Width <= aspectedWidth && bitmap.Height <= aspectedHeight)
                         {
-                            if (((double)bitmap.Width / (double)aspectedWidth) > ((double)bitmap.Height / (double)aspectedHeight))
+                            if (((double)bitmap.Width / aspectedWidth) > ((double)bitmap.Height / aspectedHeight))
                             {
-                                aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedWidth / (double)bitmap.Width));
-                                aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedWidth / (double)bitmap.Width));
+                                aspectedHeight = (int)(bitmap.Height * ((double)aspectedWidth / bitmap.Width));
+                                aspectedWidth = (int)(bitmap.Width * ((double)aspectedWidth / bitmap.Width));
                             }
                             else
                             {
-                                aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedHeight / (double)bitmap.Height));
-                                aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedHeight / (double)bitmap.Height));
+                                aspectedWidth = (int)(bitmap.Width * ((double)aspectedHeight / bitmap.Height));
+                                aspectedHeight = (int)(bitmap.Height * ((double)aspectedHeight / bitmap.Height));
                             }
                         }
-                        else if (((double)aspectedWidth / (double)bitmap.Width) > ((double)aspectedHeight / (double)bitmap.Height))
+                        else if (((double)aspectedWidth / bitmap.Width) > ((double)aspectedHeight / bitmap.Height))
                         {
-                            aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedHeight / (double)bitmap.Height));
-                            aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedHeight / (double)bitmap.Height));
+                            aspectedWidth = (int)(bitmap.Width * ((double)aspectedHeight / bitmap.Height));
+                            aspectedHeight = (int)(bitmap.Height * ((double)aspectedHeight / bitmap.Height));
 
                         }
                         else
                         {
-                            aspectedHeight = (int)((double)bitmap.Height * ((double)aspectedWidth / (double)bitmap.Width));
-                            aspectedWidth = (int)((double)bitmap.Width * ((double)aspectedWidth / (double)bitmap.Width));
+                            aspectedHeight = (int)(bitmap.Height * ((double)aspectedWidth / bitmap.Width));
+                            aspectedWidth = (int)(bitmap.Width * ((double)aspectedWidth / bitmap.Width));
                         }
 
                         e.Graphics.DrawImage(bitmap, this.pageSetupDialog1.PageSettings.Margins.Left, this.pageSetupDialog1.PageSettings.Margins.Top, aspectedWidth, aspectedHeight);
