@@ -730,8 +730,6 @@ namespace ZALRELIO
         /// </summary>
         private void resetMeterToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            String result = null;
-
             try
             {
                 // Closing first lets BaudRate and PortName be changed. Open would fail on a port
@@ -764,10 +762,9 @@ namespace ZALRELIO
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" serial=\"Reset meter. No check write performed\" success=\"" + tabName + "\">");
                 spWriteNoCheck("RESET");                            //RESET meter
 
-                // The meter gets 250 ms to answer before whatever has arrived is drained. The
-                // reply is stored in result but not examined.
+                // The meter gets 250 ms to answer before whatever has arrived is drained unread.
                 Thread.Sleep(250);                                  //Delay
-                result = serialPort1.ReadExisting();                //Make sure in hose mode
+                serialPort1.ReadExisting();                         //Make sure in hose mode
 
                 serialPort1.Close();                                //Close Port
                 progressBar1.Value = 0;
@@ -804,8 +801,6 @@ namespace ZALRELIO
         /// </summary>
         private void defaultMeterToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            String result = null;
-
             try
             {
                 if (serialPort1.IsOpen)
@@ -833,7 +828,7 @@ namespace ZALRELIO
                 spWrite("DEFAULT");                                  //set all to defaults
 
                 Thread.Sleep(250);                                  //Delay
-                result = serialPort1.ReadExisting();                //Make sure in hose mode
+                serialPort1.ReadExisting();                         //Make sure in hose mode
 
                 CreateXMLPrompt("<GUI version=\"" + guiVersion + "\" serial=\"Hose Mode Reset\" success=\"" + tabName + "\">");
                 serialPort1.Close();                                //Close Port

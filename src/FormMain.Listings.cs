@@ -110,8 +110,7 @@ namespace ZALRELIO
             double floatResponse;
             if (double.TryParse(response, out floatResponse))    
             {
-                Double temp = floatResponse;
-                response = temp.ToString();
+                response = floatResponse.ToString();
             }
             return response;
         }
@@ -230,16 +229,16 @@ namespace ZALRELIO
         /// Removes trailing spaces only; leading and inner spaces stay. For example, "AB C  "
         /// becomes "AB C". An empty string or one made only of spaces returns "".
         /// </summary>
-        String SubstringNoSpaces(String @in)
+        String SubstringNoSpaces(String text)
         {
-            int index = @in.Length - 1;
+            int index = text.Length - 1;
             int counter = 0;
 
             if (index >= 0)
             {
 
 
-                while (@in.Substring(index, 1).Equals(" "))
+                while (text.Substring(index, 1).Equals(" "))
                 {
                     counter = counter + 1;
                     index = index - 1;
@@ -248,7 +247,7 @@ namespace ZALRELIO
                         break;
                 }
             }
-            return @in.Substring(0, @in.Length - counter);
+            return text.Substring(0, text.Length - counter);
         }
 
         /// <summary>
