@@ -707,8 +707,8 @@ namespace ZALRELIO
 
         /// <summary>
         /// Keeps the save path's folder and swaps only the file name for the model number plus the
-        /// .dorvabex extension. For example, C:\data\old.dorvabex with model 1234 becomes
-        /// C:\data\1234.dorvabex. An empty model box leaves the name unchanged.
+        /// .otk extension. For example, C:\data\old.otk with model 1234 becomes
+        /// C:\data\1234.otk. An empty model box leaves the name unchanged.
         /// </summary>
         private void modelNumbertextBox_TextChanged(object sender, EventArgs e)
         {
@@ -716,7 +716,7 @@ namespace ZALRELIO
             {
                 // If NameOfFile has no backslash, LastIndexOf returns -1, and -1 + 1 gives
                 // Substring(0, 0). The whole name is then replaced with no folder.
-                NameOfFile = NameOfFile.Substring(0, (NameOfFile.LastIndexOf('\\'))+1) + modelNumbertextBox.Text + ".dorvabex";
+                NameOfFile = NameOfFile.Substring(0, (NameOfFile.LastIndexOf('\\'))+1) + modelNumbertextBox.Text + ".otk";
             }
         }
 

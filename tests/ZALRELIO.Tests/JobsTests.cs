@@ -21,6 +21,7 @@ namespace ZALRELIO.Tests
             FormMain main = Gui.Start("00020003000");
             try
             {
+                Assert.Equal("NTM00020003000.otk", Gui.Get<string>(typeof(FormMain), "NameOfFile"));
                 Field<TextBox>(main, "textBoxS2Units").Text = "PSIG";
                 Field<NumericUpDown>(main, "numericUpDownHH1").Text = "1.5";
                 Field<ComboBox>(main, "HH2R3comboBox").Text = "3";
