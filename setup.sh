@@ -10,7 +10,8 @@ if [ -n "$missing" ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $missing
 fi
-pgrep -x cupsd >/dev/null || cupsd
+# cupsd gets a standard input: where it has none (as in CI), its socket takes fd 0 and is closed.
+pgrep -x cupsd >/dev/null || cupsd </dev/null
 for i in $(seq 30); do lpstat -r | grep -q "is running" && break; sleep 1; done
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd -E
 lpadmin -d PDF
