@@ -161,19 +161,8 @@ namespace ZALRELIO
 				temp = removeCRandNL(serialPort1.ReadLine());
 				EQNSP1textBox.Text = temp.Substring(temp.IndexOf("=") + 2);
 
-				// Keeps pressing Enter until the device echoes a "*", which the code treats as
-				// being back at the monitor screen. If the "*" does not arrive within the port's
-				// read timeout, a TimeoutException ends the wait, as ReadLine would.
-				if ( !serialPort1.ReadExisting().Contains("*") ){
-					int waited = 0;
-					do {
-						if ( waited >= serialPort1.ReadTimeout )
-							throw new TimeoutException();
-						serialPort1.Write("\r"); //Enter to move to next screen
-						Thread.Sleep(100);
-						waited += 100;
-					} while(!serialPort1.ReadExisting().Contains("*")); //back to independent monitor screen
-				}
+				// Back to the monitor screen once the device echoes a "*".
+				waitForPrompt();
 			}
 
 			else if ( channel == 2 ){
@@ -295,16 +284,7 @@ namespace ZALRELIO
 				temp = removeCRandNL(serialPort1.ReadLine());
 				EQNSP2textBox.Text = temp.Substring(temp.IndexOf("=") + 2);
 
-				if ( !serialPort1.ReadExisting().Contains("*") ){
-					int waited = 0;
-					do {
-						if ( waited >= serialPort1.ReadTimeout )
-							throw new TimeoutException();
-						serialPort1.Write("\r"); //Enter to move to next screen
-						Thread.Sleep(100);
-						waited += 100;
-					} while(!serialPort1.ReadExisting().Contains("*")); //back to independent monitor screen
-				}
+				waitForPrompt();
 			}
 		}
 

@@ -895,5 +895,24 @@ namespace ZALRELIO
             response = removeCRandNL(response);
             return removeCRandNL(response);
         }
+
+        /// <summary>
+        /// Keeps pressing Enter every 100 ms until the meter sends its '*' prompt, which drains
+        /// what is left of a listing and leaves it at its monitor screen. A meter that stays
+        /// silent for the port's read timeout ends the wait, as ReadLine does, with a
+        /// TimeoutException.
+        /// </summary>
+        private void waitForPrompt()
+        {
+            int waited = 0;
+            while (!serialPort1.ReadExisting().Contains("*")) //back to independent monitor screen
+            {
+                if (waited >= serialPort1.ReadTimeout)
+                    throw new TimeoutException();
+                serialPort1.Write("\r"); //Enter to move to next screen
+                Thread.Sleep(100);
+                waited += 100;
+            }
+        }
     }
 }

@@ -329,18 +329,8 @@ namespace ZALRELIO
                     // The delay shown is the text after the last tab on the response-mode line.
                     numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
-                    // Sends CR every 100 ms until the '*' prompt appears, so the rest of the
-                    // listing is flushed before the next command. A meter that stays silent for
-                    // the port's read timeout ends the wait, as ReadLine does, with a TimeoutException.
-                    int waited = 0;
-                    while (!serialPort1.ReadExisting().Contains("*"))
-                    {
-                        if (waited >= serialPort1.ReadTimeout)
-                            throw new TimeoutException();
-                        serialPort1.Write("\r");
-                        Thread.Sleep(100);
-                        waited += 100;
-                    }
+                    // The rest of the listing is flushed before the next command.
+                    waitForPrompt();
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
                     // The meter reports STIMER in tenths. For example, 25 is shown as 2.5.
@@ -379,15 +369,7 @@ namespace ZALRELIO
 
                     numericUpDownIDelay.Text = removeCRandNL(show.Substring(show.LastIndexOf("\t") + 1));
 
-                    int waited = 0;
-                    while (!serialPort1.ReadExisting().Contains("*"))
-                    {
-                        if (waited >= serialPort1.ReadTimeout)
-                            throw new TimeoutException();
-                        serialPort1.Write("\r");
-                        Thread.Sleep(100);
-                        waited += 100;
-                    }
+                    waitForPrompt();
                     serialPort1.ReadExisting();
                     Single floatTemp = Convert.ToSingle(getResponse("STIMER", 1));
                     floatTemp = floatTemp / 10;
@@ -646,17 +628,8 @@ namespace ZALRELIO
                 textBoxMOVERRANGE2.Text = removeCRandNL(serialPort1.ReadLine()).Substring(12);
                 textBoxMUNDERRANGE2.Text = removeCRandNL(serialPort1.ReadLine()).Substring(13);
             }
-            // Sends CR until the '*' prompt returns, which drains what is left of the listing. A
-            // meter that stays silent for the port's read timeout ends the wait with a TimeoutException.
-            int waited = 0;
-            while (!serialPort1.ReadExisting().Contains("*"))
-            {
-                if (waited >= serialPort1.ReadTimeout)
-                    throw new TimeoutException();
-                serialPort1.Write("\r");
-                Thread.Sleep(100);
-                waited += 100;
-            }
+            // What is left of the listing is drained.
+            waitForPrompt();
         }
     }
 }
