@@ -420,7 +420,7 @@ namespace ZALRELIO
         /// exponents, minus, decimal point, Backspace, Delete and the arrow, Home and End keys. Any
         /// other key is not typed and shows the error box once the key is handled: a box shown
         /// within the handler would let the key's character reach the field while it is open. The
-        /// same key list is repeated in the handlers below.
+        /// handlers below hand their keys to this one.
         /// </summary>
         private void TableAndPolytextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
@@ -435,40 +435,20 @@ namespace ZALRELIO
 
         private void CalibrationBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
-            {
-                e.SuppressKeyPress = true;
-                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
-            }
+            TableAndPolytextBox_KeyDown(sender, e);
         }
 
         private void EquationTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
-            {
-                e.SuppressKeyPress = true;
-                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
-            }
+            TableAndPolytextBox_KeyDown(sender, e);
         }
         private void DisplayTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
-            {
-                e.SuppressKeyPress = true;
-                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
-            }
+            TableAndPolytextBox_KeyDown(sender, e);
         }
         private void DacTextBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-
-            if (!(e.KeyCode == Keys.E || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.OemPeriod || e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.D0 || e.KeyCode == Keys.D1 || e.KeyCode == Keys.D2 || e.KeyCode == Keys.D3 || e.KeyCode == Keys.D4 || e.KeyCode == Keys.D5 || e.KeyCode == Keys.D6 || e.KeyCode == Keys.D7 || e.KeyCode == Keys.D8 || e.KeyCode == Keys.D9 || e.KeyCode == Keys.NumPad0 || e.KeyCode == Keys.NumPad1 || e.KeyCode == Keys.NumPad2 || e.KeyCode == Keys.NumPad3 || e.KeyCode == Keys.NumPad4 || e.KeyCode == Keys.NumPad5 || e.KeyCode == Keys.NumPad6 || e.KeyCode == Keys.NumPad7 || e.KeyCode == Keys.NumPad8 || e.KeyCode == Keys.NumPad9))
-            {
-                e.SuppressKeyPress = true;
-                BeginInvoke(new Action(() => MessageBox.Show("Field Must Contain a Number.", "ERROR", MessageBoxButtons.OK)));
-            }
+            TableAndPolytextBox_KeyDown(sender, e);
         }
     }
 }
